@@ -1,0 +1,108 @@
+using UnityEngine;
+
+public enum EnemyType
+{
+  Normal,
+  Fast,
+  Slow,
+  SlowResist,
+  Strong,
+  Boss,
+}
+
+/// <summary>
+/// Spawns enemies from Resources prefabs next to the spawn point, with speed and damage taken from
+/// the enemy type.
+/// </summary>
+public class EnemyBuilder : IEnemyBuilder
+{
+  IMovePointsKeeper _movePointsKeeper;
+
+  Vector3 _spawnPosition;
+  bool _positionModeRandomRange = true;
+  Vector3 _spawnRandomRange;
+
+  public EnemyBuilder(IMovePointsKeeper movePointsKeeper, Vector3 spawnPosition)
+  {
+    _movePointsKeeper = movePointsKeeper;
+    _spawnPosition = spawnPosition;
+    CalculateSpawnRandomRange();
+  }
+  void CalculateSpawnRandomRange()
+  {
+    // When move point 1 has the same x as the spawn, the jitter is along x, else along y: across
+    // the direction of the first step.
+    if (_movePointsKeeper.GetMovePoint(1).x == _spawnPosition.x) {
+      _spawnRandomRange = new Vector3(0.5f, 0, 0);
+    }
+    else {
+      _spawnRandomRange = new Vector3(0, 0.5f, 0);
+    }
+  }
+
+  public GameObject CreateEnemy(EnemyType type, int health, int price, bool boss, IEnemyDelegate enemyDelegate)
+  {
+    string path = null;
+    // Base speed 1.3 scaled per type by Constants.
+    float speed = 1.3f * Constants.GetEnemySpeedMultipler(type);
+    bool resistance = false;
+    int damage = Constants.GetEnemyDamage(type);
+
+    switch (type) {
+      case EnemyType.Normal:
+        path = "enemyNormal";
+        break;
+      case EnemyType.Fast:
+        path = "enemyFast";
+        break;
+      case EnemyType.Slow:
+        path = "enemySlow";
+        break;
+      case EnemyType.SlowResist:
+        path = "enemySlowResist";
+        resistance = true;
+        break;
+      case EnemyType.Strong:
+        path = "enemyStrong";
+        break;
+      case EnemyType.Boss:
+        path = "enemyBoss";
+        break;
+      default:
+        break;
+    }
+
+    // Prefabs must be at Resources/Enemies/<name>; an unmatched type leaves the name null.
+    GameObject enemyPrefab = (GameObject)Resources.Load("Enemies/" + path, typeof(GameObject));
+    GameObject enemyObject = GameObject.Instantiate(enemyPrefab, GenerateSpawnPosition(), Quaternion.identity);
+
+    EnemyController enemyController = enemyObject.GetComponent<EnemyController>();
+    enemyController.SetInitial(health, speed, resistance, damage, price);
+    enemyController.SetDelegate(enemyDelegate);
+    enemyController.SetInitialMovePointPosition(_spawnPosition);
+    enemyController.SetMovePointsKeeper(_movePointsKeeper);
+
+    return enemyObject;
+  }
+
+  Vector3 GenerateSpawnPosition()
+  {
+    if (_positionModeRandomRange) {
+      // Two separate Random.value draws, so the three outcomes are about 33%, 44% and 23%, not
+      // even thirds.
+      if (Random.value < 0.33f) {
+        // Offset of plus or minus 0.25 units, since the range is 0.5 and is scaled by 0.5.
+        return _spawnPosition + _spawnRandomRange * -0.5f;
+      }
+      else if (Random.value < 0.66f) {
+        return _spawnPosition + _spawnRandomRange * 0.5f;
+      }
+      else {
+        return _spawnPosition;
+      }
+    }
+    else {
+      return _spawnPosition;
+    }
+  }
+}

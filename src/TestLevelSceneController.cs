@@ -1,0 +1,18 @@
+using UnityEngine;
+
+public class TestLevelSceneController : MonoBehaviour {
+	public TestLevelSceneController() {}
+
+	/// <summary>
+	/// Unity finds Start and Update by name, even while private.
+	/// </summary>
+	private void Start () {
+    }
+
+	private void Update () {
+
+    }
+
+    public void CloseClicked() {
+    }
+}
