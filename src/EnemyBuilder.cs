@@ -1,15 +1,5 @@
 using UnityEngine;
 
-public enum EnemyType
-{
-  Normal,
-  Fast,
-  Slow,
-  SlowResist,
-  Strong,
-  Boss,
-}
-
 /// <summary>
 /// Spawns enemies from Resources prefabs next to the spawn point, with speed and damage taken from
 /// the enemy type.

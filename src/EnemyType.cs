@@ -1,8 +1,9 @@
 /// <summary>
-/// Numbering starts at 1, so zero, and default(EnemyType), matches no member.
+/// Enemy kinds are numbered from 1; none = 0, the default, stands for no enemy.
 /// </summary>
 public enum EnemyType
 {
+    none = 0,
     Normal = 1,
     Fast = 2,
     Slow = 3,

@@ -839,11 +839,11 @@ public class GameController : MonoBehaviour, ILevelBuilderDelegate, IEnemyDelega
     #region ILevelGridDelegate    
     public void GridClicked(Vector3 cellPosition, Vector3 clickPosition, Vector2Int gridPosition, BlockType type)
     {
-        if(_buildMode == BuildMode.OnClick)
+        if(_buildMode == BuildMode.ClickOnCellAndChoose)
         {
             // Only buildable cells and tower stands react; any other click closes the panels.
             if (type == BlockType.PlaceToBuild ||
-               ((int)type >= (int)BlockType.TowerStand_0 && (int)type <= (int)BlockType.TowerStand_42))
+               ((int)type >= (int)BlockType.TowerSimple1 && (int)type <= (int)BlockType.TowerSniper3))
             {
                 ITower tower = _gameObjectsGrid[gridPosition.x, gridPosition.y];
                 if (tower != null && tower.IsGameObjectActive())

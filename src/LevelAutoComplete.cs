@@ -53,7 +53,7 @@ public class LevelAutoComplete : MonoBehaviour
                         if (level[j - 1].cells[i] == (int)BlockType.None && level[j + 1].cells[i] == (int)BlockType.None)
                         {
                             level[j].cells[i] = (int)BlockType.RoadBridge;
-                            level[j + 1].cells[i] = (int)BlockType.BridgeSupport;
+                            level[j + 1].cells[i] = (int)BlockType.RoadUnderline;
                         }
                         else
                         {
@@ -106,9 +106,9 @@ public class LevelAutoComplete : MonoBehaviour
             for (var i = 0; i < matrixSize.x; i++)
             {
                 var blockType = (BlockType)level[j].cells[i];
-                // This relies on GroundLeft through GroundTop being declared next to each other in
-                // BlockType. Any value declared between them is skipped too.
-                var isGroundSide = blockType >= BlockType.GroundLeft && blockType <= BlockType.GroundTop;
+                // This relies on GreenLeftGray through GreenLeftGrayRightGray having adjacent values
+                // (313 to 315) in BlockType. Any value between them is skipped too.
+                var isGroundSide = blockType >= BlockType.GreenLeftGray && blockType <= BlockType.GreenLeftGrayRightGray;
                 if (isGroundSide)
                 {
                     continue;
@@ -117,7 +117,7 @@ public class LevelAutoComplete : MonoBehaviour
 
                 // Plots are shaped by which sides face a non-plot cell. All four neighbours are
                 // read, so a plot needs a cell on every side inside the grid.
-                if (level[j].cells[i] == (int)BlockType.FoundationMiddle)
+                if (level[j].cells[i] == (int)BlockType.PlaceToBuild)
                 {
                     // Each flag is true when that side is open, meaning not a plot. Top reads row
                     // j+1 and Bottom reads row j-1. Neighbours already reshaped still count as
@@ -132,42 +132,42 @@ public class LevelAutoComplete : MonoBehaviour
                     {
                         // Four open sides give a lone plot. Three open sides give the horizontal,
                         // vertical or port pieces. Two adjacent open sides give a corner.
-                        level[j].cells[i] = (int)BlockType.FoundationBridge;
+                        level[j].cells[i] = (int)BlockType.PlaceToBuildAllCorner;
                     }
                     else if (placeToBuildLeft && placeToBuildBottom && placeToBuildRight)
                     {
-                        level[j].cells[i] = (int)BlockType.FoundationBridgeHorizontal;
+                        level[j].cells[i] = (int)BlockType.PlaceToBuildDoubleCornerTop;
                     }
                     else if (placeToBuildLeft && placeToBuildTop && placeToBuildRight)
                     {
-                        level[j].cells[i] = (int)BlockType.FoundationBridgeVertical;
+                        level[j].cells[i] = (int)BlockType.PlaceToBuildDoubleCornerBottom;
                     }
                     else if (placeToBuildBottom && placeToBuildRight && placeToBuildTop)
                     {
-                        level[j].cells[i] = (int)BlockType.FoundationPortWest;
+                        level[j].cells[i] = (int)BlockType.PlaceToBuildDoubleCornerLeft;
                     }
                     else if (placeToBuildBottom && placeToBuildLeft && placeToBuildTop)
                     {
-                        level[j].cells[i] = (int)BlockType.FoundationPortEast;
+                        level[j].cells[i] = (int)BlockType.PlaceToBuildDoubleCornerRight;
                     }
                     else if (placeToBuildBottom && placeToBuildRight)
                     {
                         // Corner names face away from the open sides: with bottom and right open
                         // the piece is TopLeft. Combinations not listed, such as only left and
-                        // right open or a single open side, keep FoundationMiddle.
-                        level[j].cells[i] = (int)BlockType.FoundationCornerTopLeft;
+                        // right open or a single open side, keep PlaceToBuild.
+                        level[j].cells[i] = (int)BlockType.PlaceToBuildCornerTopLeft;
                     }
                     else if (placeToBuildLeft && placeToBuildBottom)
                     {
-                        level[j].cells[i] = (int)BlockType.FoundationCornerTopRight;
+                        level[j].cells[i] = (int)BlockType.PlaceToBuildCornerTopRight;
                     }
                     else if (placeToBuildTop && placeToBuildRight)
                     {
-                        level[j].cells[i] = (int)BlockType.FoundationCornerBottomLeft;
+                        level[j].cells[i] = (int)BlockType.PlaceToBuildCornerBottomLeft;
                     }
                     else if (placeToBuildLeft && placeToBuildTop)
                     {
-                        level[j].cells[i] = (int)BlockType.FoundationCornerBottomRight;
+                        level[j].cells[i] = (int)BlockType.PlaceToBuildCornerBottomRight;
                     }
 
                 }
@@ -926,16 +926,16 @@ public class LevelAutoComplete : MonoBehaviour
     /// </summary>
     public static bool IsPlaceToBuild(int blockType)
     {
-        return blockType == (int)BlockType.FoundationPortWest
-            || blockType == (int)BlockType.FoundationPortEast
-            || blockType == (int)BlockType.FoundationBridge
-            || blockType == (int)BlockType.FoundationBridgeVertical
-            || blockType == (int)BlockType.FoundationBridgeHorizontal
-            || blockType == (int)BlockType.FoundationCornerBottomLeft
-            || blockType == (int)BlockType.FoundationCornerBottomRight
-            || blockType == (int)BlockType.FoundationCornerTopLeft
-            || blockType == (int)BlockType.FoundationCornerTopRight
-            || blockType == (int)BlockType.FoundationMiddle;
+        return blockType == (int)BlockType.PlaceToBuildDoubleCornerLeft
+            || blockType == (int)BlockType.PlaceToBuildDoubleCornerRight
+            || blockType == (int)BlockType.PlaceToBuildAllCorner
+            || blockType == (int)BlockType.PlaceToBuildDoubleCornerBottom
+            || blockType == (int)BlockType.PlaceToBuildDoubleCornerTop
+            || blockType == (int)BlockType.PlaceToBuildCornerBottomLeft
+            || blockType == (int)BlockType.PlaceToBuildCornerBottomRight
+            || blockType == (int)BlockType.PlaceToBuildCornerTopLeft
+            || blockType == (int)BlockType.PlaceToBuildCornerTopRight
+            || blockType == (int)BlockType.PlaceToBuild;
     }
     /// <summary>
     /// Grounded roads and plots count as ground, so borders wrap around them. Bridge roads do not
@@ -943,10 +943,10 @@ public class LevelAutoComplete : MonoBehaviour
     /// </summary>
     static bool IsGround(int blockType)
     {
-        return blockType == (int)BlockType.Ground
-            || blockType == (int)BlockType.GroundLeft
-            || blockType == (int)BlockType.GroundRight
-            || blockType == (int)BlockType.GroundTop
+        return blockType == (int)BlockType.Green
+            || blockType == (int)BlockType.GreenLeftGray
+            || blockType == (int)BlockType.GreenRightGray
+            || blockType == (int)BlockType.GreenLeftGrayRightGray
             || IsPlaceToBuild(blockType)
             || IsGroundedRoads(blockType);
     }
@@ -955,20 +955,20 @@ public class LevelAutoComplete : MonoBehaviour
     /// </summary>
     static bool IsEmpty(int blockType)
     {
-        return blockType == (int)BlockType.None || IsBridgeRoad(blockType) || blockType == (int)BlockType.BridgeSupport;
+        return blockType == (int)BlockType.None || IsBridgeRoad(blockType) || blockType == (int)BlockType.RoadUnderline;
     }
     static bool IsAnyRoad(int blockType)
     {
         return IsGroundedRoads(blockType) || IsBridgeRoad(blockType);
     }
     /// <summary>
-    /// BorderOutsideBridge is grouped with the bridge roads. So the road pass treats it as a road
+    /// RoadBridgeHorizontal is grouped with the bridge roads. So the road pass treats it as a road
     /// neighbour, and the border pass skips it and clears it like a bridge.
     /// </summary>
     static bool IsBridgeRoad(int blockType)
     {
         return blockType == (int)BlockType.RoadBridge || blockType == (int)BlockType.RoadBridgeVertical
-            || blockType == (int)BlockType.BorderOutsideBridge;
+            || blockType == (int)BlockType.RoadBridgeHorizontal;
     }
     /// <summary>
     /// RoadBridge and RoadBridgeVertical are left out here; IsAnyRoad adds them back.

@@ -1,0 +1,210 @@
+// The start: registers the scenes, loads scene 0 and runs the user's typed commands, one a line.
+using System;
+using System.Globalization;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+public static class Host
+{
+    public static void Main()
+    {
+        Start();
+        string line;
+        while (!Engine.QuitRequested && (line = Console.ReadLine()) != null && line.Trim() != "quit")
+        {
+            try
+            {
+                Execute(line);
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine("error: " + e);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Registers the scenes and loads the menu, as the engine does at launch.
+    /// </summary>
+    public static void Start()
+    {
+        Engine.RegisterScene(0, "Menu", MenuScene.Build);
+        Engine.RegisterScene(1, "Game", GameScene.Build);
+        Engine.RegisterScene(2, "Editor", EditorScene.Build);
+        SceneManager.LoadScene(0);
+        Engine.Step();
+        Engine.Step();
+    }
+
+    public static void Execute(string line)
+    {
+        string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0 || words[0].StartsWith("#"))
+        {
+            return;
+        }
+        switch (words[0])
+        {
+            case "wait":
+                Engine.Run(Number(words[1]));
+                break;
+            case "click":
+                Engine.SetMousePosition(ToScreen(Number(words[1]), Number(words[2])));
+                Engine.SetMouseButton(true);
+                Engine.Step();
+                Engine.SetMouseButton(false);
+                Engine.Step();
+                break;
+            case "press":
+                Press(string.Join(" ", words.Skip(1)));
+                break;
+            case "drag":
+                Drag(words[1], Number(words[2]), Number(words[3]));
+                break;
+            case "swipe":
+                Vector3 from = ToScreen(Number(words[1]), Number(words[2]));
+                Engine.SetMousePosition(from);
+                Engine.SetMouseButton(true);
+                Engine.Step();
+                Glide(from, ToScreen(Number(words[3]), Number(words[4])), null);
+                Engine.SetMouseButton(false);
+                Engine.Step();
+                break;
+            case "key":
+                Engine.PressKey(Enum.Parse<KeyCode>(words[1], true), words.Length > 2 && words[2] == "shift");
+                Engine.Step();
+                break;
+            case "buildmode":
+                GameScene.DragMode = words[1] == "drag";
+                break;
+            case "scene":
+                int level = words.Length > 2 ? int.Parse(words[2]) : 0;
+                GameController.SelectedLevel = level > 0 ? level : GameController.SelectedLevel;
+                EditorScene.Level = level;
+                if (int.TryParse(words[1], out int index))
+                {
+                    SceneManager.LoadScene(index);
+                }
+                else
+                {
+                    SceneManager.LoadScene(words[1]);
+                }
+                Engine.Step();
+                Engine.Step();
+                break;
+            case "show":
+                Show();
+                break;
+            default:
+                Console.WriteLine("unknown command: " + words[0]);
+                break;
+        }
+    }
+
+    public static void Show()
+    {
+        foreach (Text text in UnityEngine.Object.FindObjectsOfType<Text>())
+        {
+            Console.WriteLine(text.gameObject.name + ": " + text.text.Replace("\n", " "));
+        }
+        Console.WriteLine("timeScale " + Time.timeScale.ToString(CultureInfo.InvariantCulture));
+        Console.WriteLine("scene " + SceneManager.GetActiveScene().name);
+    }
+
+    /// <summary>
+    /// The active UI button whose object name, or label, is the given name.
+    /// </summary>
+    public static Button FindButton(string name)
+    {
+        return UnityEngine.Object.FindObjectsOfType<Button>().FirstOrDefault(b => b.gameObject.name == name)
+            ?? UnityEngine.Object.FindObjectsOfType<Button>().FirstOrDefault(b => b.GetComponentInChildren<Text>() != null && b.GetComponentInChildren<Text>().text == name);
+    }
+
+    static void Press(string name)
+    {
+        Button button = FindButton(name);
+        if (button == null)
+        {
+            Console.WriteLine("no button " + name);
+        }
+        else if (!button.interactable)
+        {
+            Console.WriteLine("not interactable: " + name);
+        }
+        else
+        {
+            button.onClick.Invoke();
+            Engine.Step();
+        }
+    }
+
+    /// <summary>
+    /// Presses a UI drag control (the pointer over the UI), moves to the world point over the field
+    /// and releases there.
+    /// </summary>
+    static void Drag(string name, float x, float y)
+    {
+        GameObject control = UnityEngine.Object.FindObjectsOfType<Transform>()
+            .Select(t => t.gameObject).FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+        if (control == null)
+        {
+            Console.WriteLine("no control " + name);
+            return;
+        }
+        Vector3 start = new Vector3(Screen.width / 2f, 40, 0);
+        Vector3 end = ToScreen(x, y);
+        Engine.SetMousePosition(start);
+        Engine.PointerOverUI = true;
+        Engine.SetMouseButton(true);
+        var data = new PointerEventData(EventSystem.current) { position = start };
+        foreach (var handler in control.GetComponents<IPointerDownHandler>())
+        {
+            handler.OnPointerDown(data);
+        }
+        Engine.Step();
+        Engine.PointerOverUI = false;
+        Glide(start, end, control);
+        data.position = Input.mousePosition;
+        Engine.SetMouseButton(false);
+        foreach (var handler in control.GetComponents<IPointerUpHandler>())
+        {
+            handler.OnPointerUp(data);
+        }
+        Engine.Step();
+    }
+
+    /// <summary>
+    /// Moves the pointer in a few frames from one screen point to another, telling the drag control
+    /// (if any) where it is.
+    /// </summary>
+    static void Glide(Vector3 from, Vector3 to, GameObject control)
+    {
+        const int steps = 5;
+        for (int i = 1; i <= steps; i++)
+        {
+            Engine.SetMousePosition(from + (to - from) * ((float)i / steps));
+            if (control != null)
+            {
+                var data = new PointerEventData(EventSystem.current) { position = Input.mousePosition };
+                foreach (var handler in control.GetComponents<IDragHandler>())
+                {
+                    handler.OnDrag(data);
+                }
+            }
+            Engine.Step();
+        }
+    }
+
+    static Vector3 ToScreen(float x, float y)
+    {
+        return Camera.main.WorldToScreenPoint(new Vector3(x, y, 0));
+    }
+
+    static float Number(string text)
+    {
+        return float.Parse(text, CultureInfo.InvariantCulture);
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public interface ILevelBuilderDelegate
+{
+    void TowerWasBuilt(ITower tower, Vector2Int gridPosition);
+    void LevelBuildingFinished();
+}

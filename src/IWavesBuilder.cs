@@ -1,0 +1,5 @@
+public interface IWavesBuilder
+{
+    int GetWavesCount();
+    Wave CreateWave(int waveNumber);
+}

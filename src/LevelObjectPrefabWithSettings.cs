@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class LevelObjectPrefabWithSettings
+{
+    public GameObject prefab;
+    public bool isFlipped;
+}
