@@ -168,8 +168,8 @@ public class GameController : MonoBehaviour, ILevelBuilderDelegate, IEnemyDelega
 
         SetupTowers();
 
-        // Levels 2 and 5 are tutorials: the tutorial state picks which hints follow the player's
-        // clicks.
+        // Levels 1, 2 and 5 are tutorials: the tutorial state picks which hints follow the
+        // player's clicks.
         if (SelectedLevel == 2)
         {
             _tutorialState = 2;
@@ -183,6 +183,7 @@ public class GameController : MonoBehaviour, ILevelBuilderDelegate, IEnemyDelega
         }
         else
         {
+            _tutorialState = SelectedLevel == 1 ? 1 : 0;
             _interfaceController.ShowHintNumber(0);
         }
 
