@@ -46,6 +46,7 @@ public static class MenuScene
         music.Add<AudioSource>();
         music.Add<MusicPlayer>("_backgroundMusic", new[] { Clip("Music1", 120f), Clip("Music2", 150f) });
         Kit.Make("CloudsGenerator").Add<CloudsGenerator>("_cloudPrefab", Prefabs.Asset("Cloud").Add<Cloud>().gameObject);
+        Prefabs.RegisterEnemies();
         Kit.Make("FakeGameController").Add<FakeGameController>("_towersHelper", Prefabs.Towers(),
             "_levelGridPrefab", Prefabs.LevelGrid(), "_levelBuilderPrefab", Prefabs.LevelBuilder());
         Kit.Make("AdMobHelper").Add<AdMobHelper>();

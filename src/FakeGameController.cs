@@ -46,16 +46,17 @@ public class FakeGameController : MonoBehaviour, ILevelBuilderDelegate, IEnemyDe
 		
 		// Called after the level finishes building, so spawners made by the level builder can be
 		// found.
-		EnemySpawner[] enemySpawners = FindObjectsOfType<EnemySpawner>();
+		_enemySpawners = FindObjectsOfType<EnemySpawner>();
 		
-		foreach (EnemySpawner enemySpawner in enemySpawners) {
+		foreach (EnemySpawner enemySpawner in _enemySpawners) {
 			enemySpawner.SetEnemyDelegate(this);
 			enemySpawner.RemoveArrow();
 		}
 		
-		_waveBuilder = new WavesBuilder(0);
+		_waveBuilder = new WavesBuilder(1);
 		
-		StartNextWave();
+		// The spawners start (and can take a wave) only after this frame's Start calls.
+		Invoke("StartNextWave", 0f);
 		
 	}
 	
@@ -84,8 +85,6 @@ public class FakeGameController : MonoBehaviour, ILevelBuilderDelegate, IEnemyDe
     	
     	TowerController.sShotsWithSoundWhileLastMoment = 0;
     	
-    	// _enemySpawners is never set in this class; StartGame stores its spawners only in a
-    	// local, so this branch is skipped and no wave is ever started.
     	if (_enemySpawners != null) {
     	
     		Wave currentWave = _waveBuilder.CreateWave(1);

@@ -963,6 +963,7 @@ public class LevelBuilder2d : MonoBehaviour
 
     public void SetLevelData(LevelData levelData)
     {
+        BuildLevel(levelData);
     }
 
     /// <summary>
