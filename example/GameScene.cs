@@ -120,6 +120,7 @@ public static class GameScene
         var content = Kit.Make("Content", selected);
         var sellButton = Kit.Button("SellButton", content, controller.SellButton, "", "sell");
         var upgradeButton = GameButton(content, "UpgradeButton", controller.UpgradeButton);
+        Kit.Label("UpgradeLocked", upgradeButton.transform.Find("Disabled").gameObject);
         Text sellPrice = Kit.Label("SellPrice", content), damage = Kit.Label("Damage", content), delay = Kit.Label("Delay", content);
         var panel = selected.Add<SelectedTowerPanel>("_sellPriceText", sellPrice, "_damageText", damage, "_delayText", delay,
             "_slowText", Kit.Label("Slow", content), "_upgradeButton", upgradeButton.GetComponent<GameButton>(),

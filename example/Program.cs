@@ -69,7 +69,7 @@ public static class Host
                 Engine.SetMousePosition(from);
                 Engine.SetMouseButton(true);
                 Engine.Step();
-                Glide(from, ToScreen(Number(words[3]), Number(words[4])), null);
+                Glide(from, ToScreen(Number(words[3]), Number(words[4])));
                 Engine.SetMouseButton(false);
                 Engine.Step();
                 break;
@@ -111,6 +111,7 @@ public static class Host
             Console.WriteLine(text.gameObject.name + ": " + text.text.Replace("\n", " "));
         }
         Console.WriteLine("timeScale " + Time.timeScale.ToString(CultureInfo.InvariantCulture));
+        Console.WriteLine("camera " + (Vector2)Camera.main.transform.position);
         Console.WriteLine("scene " + SceneManager.GetActiveScene().name);
     }
 
@@ -142,8 +143,9 @@ public static class Host
     }
 
     /// <summary>
-    /// Presses a UI drag control (the pointer over the UI), moves to the world point over the field
-    /// and releases there.
+    /// Presses a UI drag control (the pointer over the UI) and moves the finger to the world point
+    /// over the field as a finger would: it stays on the screen and, while the camera scrolls at the
+    /// screen's edges, follows the point until it rests under the finger; then releases there.
     /// </summary>
     static void Drag(string name, float x, float y)
     {
@@ -155,7 +157,6 @@ public static class Host
             return;
         }
         Vector3 start = new Vector3(Screen.width / 2f, 40, 0);
-        Vector3 end = ToScreen(x, y);
         Engine.SetMousePosition(start);
         Engine.PointerOverUI = true;
         Engine.SetMouseButton(true);
@@ -166,8 +167,9 @@ public static class Host
         }
         Engine.Step();
         Engine.PointerOverUI = false;
-        Glide(start, end, control);
-        data.position = Input.mousePosition;
+        // The finger lifts the button out of the bottom panel onto the field, then goes for the point.
+        MoveFinger(control, data, () => new Vector3(start.x, Screen.height / 2f, 0));
+        MoveFinger(control, data, () => OnScreen(x, y));
         Engine.SetMouseButton(false);
         foreach (var handler in control.GetComponents<IPointerUpHandler>())
         {
@@ -177,23 +179,45 @@ public static class Host
     }
 
     /// <summary>
-    /// Moves the pointer in a few frames from one screen point to another, telling the drag control
-    /// (if any) where it is.
+    /// Moves the finger dragging the control to the aim, a frame at a time, until it rests there and
+    /// the camera no longer scrolls.
     /// </summary>
-    static void Glide(Vector3 from, Vector3 to, GameObject control)
+    static void MoveFinger(GameObject control, PointerEventData data, Func<Vector3> aim)
+    {
+        Vector3 camera;
+        do
+        {
+            camera = Camera.main.transform.position;
+            Vector3 move = aim() - Input.mousePosition;
+            Engine.SetMousePosition(Input.mousePosition + (move.magnitude > 200 ? move.normalized * 200 : move));
+            data.position = Input.mousePosition;
+            foreach (var handler in control.GetComponents<IDragHandler>())
+            {
+                handler.OnDrag(data);
+            }
+            Engine.Step();
+        }
+        while (Input.mousePosition != aim() || Camera.main.transform.position != camera);
+    }
+
+    /// <summary>
+    /// The screen point of the world point, kept on the screen.
+    /// </summary>
+    static Vector3 OnScreen(float x, float y)
+    {
+        Vector3 point = ToScreen(x, y);
+        return new Vector3(Math.Clamp(point.x, 0, Screen.width), Math.Clamp(point.y, 0, Screen.height), 0);
+    }
+
+    /// <summary>
+    /// Moves the pointer in a few frames from one screen point to another.
+    /// </summary>
+    static void Glide(Vector3 from, Vector3 to)
     {
         const int steps = 5;
         for (int i = 1; i <= steps; i++)
         {
             Engine.SetMousePosition(from + (to - from) * ((float)i / steps));
-            if (control != null)
-            {
-                var data = new PointerEventData(EventSystem.current) { position = Input.mousePosition };
-                foreach (var handler in control.GetComponents<IDragHandler>())
-                {
-                    handler.OnDrag(data);
-                }
-            }
             Engine.Step();
         }
     }

@@ -853,8 +853,7 @@ public class GameController : MonoBehaviour, ILevelBuilderDelegate, IEnemyDelega
                     {
                         if (tower != _selectedTower)
                         {
-                            _interfaceController.HideCurrentTowerPanel();
-                            _interfaceController.ShowTowersPanel(false);
+                            DeselectTower();
                             int newLevel = tower.GetLevel() + 1;
                             int upgradePrice;
 
@@ -877,8 +876,7 @@ public class GameController : MonoBehaviour, ILevelBuilderDelegate, IEnemyDelega
                         }
                         else
                         {
-                            _interfaceController.HideCurrentTowerPanel();
-                            _interfaceController.ShowTowersPanel(false);
+                            DeselectTower();
                         }
                     }
                     else
@@ -893,8 +891,7 @@ public class GameController : MonoBehaviour, ILevelBuilderDelegate, IEnemyDelega
                 }
                 else
                 {
-                    _interfaceController.HideCurrentTowerPanel();
-                    _interfaceController.ShowTowersPanel(false);
+                    DeselectTower();
 
                     if (_tutorialState != 2)
                     {
@@ -916,8 +913,7 @@ public class GameController : MonoBehaviour, ILevelBuilderDelegate, IEnemyDelega
             }
             else
             {
-                _interfaceController.HideCurrentTowerPanel();
-                _interfaceController.ShowTowersPanel(false);
+                DeselectTower();
             }
         }
         else
