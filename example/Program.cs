@@ -110,6 +110,11 @@ public static class Host
         {
             Console.WriteLine(text.gameObject.name + ": " + text.text.Replace("\n", " "));
         }
+        // Animations stand for art the renderer would show (the win screen's stars, the tutorial hand).
+        foreach (Animator animator in UnityEngine.Object.FindObjectsOfType<Animator>().Where(a => a.calls.Any(c => c.StartsWith("Play "))))
+        {
+            Console.WriteLine(animator.transform.parent?.name + "/" + animator.name + ": " + animator.calls.Last(c => c.StartsWith("Play ")));
+        }
         Console.WriteLine("timeScale " + Time.timeScale.ToString(CultureInfo.InvariantCulture));
         Console.WriteLine("camera " + (Vector2)Camera.main.transform.position);
         Console.WriteLine("scene " + SceneManager.GetActiveScene().name);
@@ -139,6 +144,12 @@ public static class Host
         {
             button.onClick.Invoke();
             Engine.Step();
+            // The press loaded a scene (its button is gone): run the new scene's first frame, as
+            // `scene` does, so a click that follows lands on the shown scene.
+            if (!button)
+            {
+                Engine.Step();
+            }
         }
     }
 

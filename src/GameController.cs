@@ -300,7 +300,8 @@ public class GameController : MonoBehaviour, ILevelBuilderDelegate, IEnemyDelega
     private void CheckGameStartedAndInvokeFirstWaveAndHideHints()
     {
         // Only the first build or upgrade starts the waves, after a 0.5 s delay; _gameStarted
-        // turns true only when StartFirstWave runs.
+        // turns true only when StartFirstWave runs, so a pending start is replaced rather than
+        // doubled by builds in between.
         if (!_gameStarted)
         {
             _interfaceController.RemoveHintAboutStartGame();
@@ -310,6 +311,7 @@ public class GameController : MonoBehaviour, ILevelBuilderDelegate, IEnemyDelega
                 _interfaceController.SetTowerOpened(2);
             }
 
+            CancelInvoke("StartFirstWave");
             Invoke("StartFirstWave", 0.5f);
         }
     }

@@ -70,10 +70,15 @@ public class TowerController : MonoBehaviour, ITower
         return _isActivated;
     }
 
-    void Start()
+    // The transform is taken on Awake: SetSelected and Upgrade can run before Start (a preview,
+    // a level's tower).
+    void Awake()
     {
         _tr = transform;
+    }
 
+    void Start()
+    {
         CheckAndSetup();
 
         var sr = gameObject.GetComponent<SpriteRenderer>();
