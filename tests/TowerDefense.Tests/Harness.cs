@@ -18,7 +18,9 @@ static class Harness
     [ModuleInitializer]
     internal static void UseTemporaryPrefs()
     {
-        Environment.SetEnvironmentVariable("PLAYER_PREFS", Path.Combine(Path.GetTempPath(), "td-tests-" + Environment.ProcessId + ".txt"));
+        string path = Path.Combine(Path.GetTempPath(), "td-tests-" + Environment.ProcessId + ".txt");
+        Environment.SetEnvironmentVariable("PLAYER_PREFS", path);
+        AppDomain.CurrentDomain.ProcessExit += (sender, e) => File.Delete(path);
     }
 
     /// <summary>
