@@ -33,7 +33,7 @@ public static class GameScene
 
         var ui = Kit.Make("Canvas");
         var hud = Kit.Make("Hud", ui);
-        Kit.Label("Crystals", hud);
+        Text crystals = Kit.Label("Crystals", hud);
         var rateUs = Kit.Make("RateUsScreen", ui, false);
         Kit.Label("RateUsTitle", rateUs, "", "rate_us_title");
         Kit.Button("RateUsCloseButton", rateUs, () => rateUs.SetActive(false), "", "later");
@@ -49,11 +49,11 @@ public static class GameScene
             "_highlightCell", highlight, "_buildMode", DragMode ? BuildMode.DragFromUI : BuildMode.ClickOnCellAndChoose,
             "_cursorTransform", cursor.transform, "_towerTransform", towerCursor.transform, "_cursorRangeTransform", range.transform);
 
-        BuildAbilities(ui, moveByDrag, towers);
+        BuildAbilities(ui, crystals, moveByDrag, towers);
         BuildInterface(ui, hud);
     }
 
-    static void BuildAbilities(GameObject ui, MoveByDrag moveByDrag, TowersHelper towers)
+    static void BuildAbilities(GameObject ui, Text crystals, MoveByDrag moveByDrag, TowersHelper towers)
     {
         var panel = Kit.Make("Abilities", ui);
         var crystal = Prefabs.Asset("Crystal");
@@ -67,14 +67,17 @@ public static class GameScene
         var timer = Kit.Label("LightningTimer", lightningButton.transform.Find("Enabled").gameObject);
         timer.gameObject.SetActive(false);
         var price = Kit.Label("LightningPrice", lightningButton.transform.Find("Enabled").gameObject);
+        var cursors = Kit.Make("AbilityCursors");
+        var lightningCursor = Prefabs.Asset("LightningCursor", cursors);
+        var frostBlastCursor = Prefabs.Asset("FrostBlastCursor", cursors);
+        lightningCursor.SetActive(false);
+        frostBlastCursor.SetActive(false);
         Kit.Make("SpecialAbilities").Add<SpecialAbilitiesController>(
-            "_itemPrefabToDrop", crystal, "_crystalsCounterText", ui.transform.Find("Hud").Find("Crystals").GetComponent<Text>(),
+            "_itemPrefabToDrop", crystal, "_crystalsCounterText", crystals,
             "_skillsButtons", new[] { lightningButton, SkillButton(panel, "FrostBlastButton", 2) },
-            "_moveByDragCamera", moveByDrag, "_lightningPrefab", lightning, "_lightningCursour", Prefabs.Asset("LightningCursor", Kit.Make("AbilityCursors")),
-            "_frostBlastPrefab", towers.GetTowerPrefab(TowerTypes.Frost), "_frostBlastCursour", Prefabs.Asset("FrostBlastCursor", GameObject.Find("AbilityCursors")),
+            "_moveByDragCamera", moveByDrag, "_lightningPrefab", lightning, "_lightningCursour", lightningCursor,
+            "_frostBlastPrefab", towers.GetTowerPrefab(TowerTypes.Frost), "_frostBlastCursour", frostBlastCursor,
             "_lightningTimerText", timer, "_lightningPrice", price.gameObject);
-        GameObject.Find("LightningCursor").SetActive(false);
-        GameObject.Find("FrostBlastCursor").SetActive(false);
     }
 
     /// <summary>
