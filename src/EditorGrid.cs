@@ -155,9 +155,10 @@ public class EditorGrid : MonoBehaviour, ILevelGridGeneratable
 
 
     if (_cursorTransform == null) {
-      // With no cursor the cell is read with no bounds check, so a click outside the grid would
-      // index out of range.
-      _delegate.GridClicked(ConvertWorldPositionToCenterCellPosition(fingerPosition), fingerPosition, cellPosition, (BlockType)_grid[cellPosition.x, cellPosition.y]);
+      // With no cursor a click outside the grid is ignored.
+      if (isFingerPositionInsideGrid) {
+        _delegate.GridClicked(ConvertWorldPositionToCenterCellPosition(fingerPosition), fingerPosition, cellPosition, (BlockType)_grid[cellPosition.x, cellPosition.y]);
+      }
     }
     else if (!_cursorTransform.gameObject.activeInHierarchy) {
       if (isScreenPositionInsideGrid) {

@@ -78,13 +78,13 @@ public class EnemyBuilder : IEnemyBuilder
   Vector3 GenerateSpawnPosition()
   {
     if (_positionModeRandomRange) {
-      // Two separate Random.value draws, so the three outcomes are about 33%, 44% and 23%, not
-      // even thirds.
-      if (Random.value < 0.33f) {
+      // One draw picks each of the three lanes about a third of the time.
+      float lane = Random.value;
+      if (lane < 0.33f) {
         // Offset of plus or minus 0.25 units, since the range is 0.5 and is scaled by 0.5.
         return _spawnPosition + _spawnRandomRange * -0.5f;
       }
-      else if (Random.value < 0.66f) {
+      else if (lane < 0.66f) {
         return _spawnPosition + _spawnRandomRange * 0.5f;
       }
       else {

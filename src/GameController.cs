@@ -309,6 +309,7 @@ public class GameController : MonoBehaviour, ILevelBuilderDelegate, IEnemyDelega
             if (SelectedLevel == 2)
             {
                 _interfaceController.SetTowerOpened(2);
+                _interfaceController.SetGold(_gold);
             }
 
             CancelInvoke("StartFirstWave");
@@ -371,7 +372,13 @@ public class GameController : MonoBehaviour, ILevelBuilderDelegate, IEnemyDelega
 
     public void BuyTower()
     {
-        // Gold is taken off without checking the balance, so it can go below zero.
+        // Only a balance that covers the price buys; otherwise the unbought preview is removed.
+        if (TowersHelper.GetPrice(_towerTypeToBuild, 1) > _gold)
+        {
+            DeselectTower();
+            return;
+        }
+
         ChangeGold(-TowersHelper.GetPrice(_towerTypeToBuild,1));
 
         if (_selectedTower != null)
@@ -637,7 +644,7 @@ public class GameController : MonoBehaviour, ILevelBuilderDelegate, IEnemyDelega
 
         int upgradePrice = TowersHelper.GetPrice(_selectedTower.GetTowerType(), _selectedTower.GetLevel() + 1);
 
-        if (upgradePrice != 0 && upgradePrice <= _gold)
+        if (upgradePrice != 0 && upgradePrice <= _gold && _selectedTower.GetLevel() < _towerUpgradeLevelOpened)
         {
             ChangeGold(-upgradePrice);
 
@@ -845,7 +852,7 @@ public class GameController : MonoBehaviour, ILevelBuilderDelegate, IEnemyDelega
         if(_buildMode == BuildMode.ClickOnCellAndChoose)
         {
             // Only buildable cells and tower stands react; any other click closes the panels.
-            if (type == BlockType.PlaceToBuild ||
+            if (LevelAutoComplete.IsPlaceToBuild((int)type) ||
                ((int)type >= (int)BlockType.TowerSimple1 && (int)type <= (int)BlockType.TowerSniper3))
             {
                 ITower tower = _gameObjectsGrid[gridPosition.x, gridPosition.y];

@@ -120,11 +120,11 @@ public class LevelAutoComplete : MonoBehaviour
                 if (level[j].cells[i] == (int)BlockType.PlaceToBuild)
                 {
                     // Each flag is true when that side is open, meaning not a plot. Top reads row
-                    // j+1 and Bottom reads row j-1. Neighbours already reshaped still count as
-                    // plots, because IsPlaceToBuild accepts every foundation variant.
-                    var placeToBuildTop = !IsPlaceToBuild(level[j + 1].cells[i]);
+                    // j-1 and Bottom reads row j+1, as for roads. Neighbours already reshaped still
+                    // count as plots, because IsPlaceToBuild accepts every foundation variant.
+                    var placeToBuildTop = !IsPlaceToBuild(level[j - 1].cells[i]);
                     var placeToBuildLeft = !IsPlaceToBuild(level[j].cells[i - 1]);
-                    var placeToBuildBottom = !IsPlaceToBuild(level[j - 1].cells[i]);
+                    var placeToBuildBottom = !IsPlaceToBuild(level[j + 1].cells[i]);
                     var placeToBuildRight = !IsPlaceToBuild(level[j].cells[i + 1]);
                     //16 variants of combination
 

@@ -210,7 +210,7 @@ public class Lightning : MonoBehaviour
                 for (int i = 5; i < _lineRenderer1.positionCount; i++)
                 {
                     _lineRenderer1.SetPosition(i - 5, _lineRenderer1.GetPosition(i));
-                    _lineRenderer2.SetPosition(i - 5, _lineRenderer1.GetPosition(i));
+                    _lineRenderer2.SetPosition(i - 5, _lineRenderer2.GetPosition(i));
                 }
             }
 

@@ -27,8 +27,8 @@ public class NewWavePanelController : MonoBehaviour {
 
         _waveText.text = waveNumber + " / " + maxWaveNumber;
         gameObject.SetActive(true);
-        // Each call schedules its own hide 3 seconds later, so the banner vanishes 3 seconds after
-        // the earliest pending call.
+        // The pending hide is replaced, so the banner stays 3 seconds after the latest call.
+        CancelInvoke("Deactivate");
         Invoke("Deactivate", 3);
         if (type2 == EnemyType.none || health2 == 0) {
             _block2.SetActive(false);

@@ -83,11 +83,18 @@ public class AbilityTests
     {
         Vector3 enemy = Play(6, 60, "-5 0");
         Drag("LightningButton", enemy);
-        Harness.Run("wait 1");
-        // Random.InitState in the harness makes one of the kills drop.
+        Assert.Equal("35", Harness.Text("Crystals"));
+        // A kill drops a crystal by chance: towers by the road kill until one does.
+        foreach (string plot in new[] { "-6 1", "-5 1", "-4 1", "-3 1" })
+        {
+            Harness.Run("click " + plot, "press TowerSimpleButton", "press TowerSimpleButton");
+        }
+        for (int second = 0; second < 90 && Harness.Find<DropItem>() == null; second++)
+        {
+            Harness.Run("wait 1");
+        }
         Vector3 crystal = Harness.Find<DropItem>().transform.position;
         Assert.Equal(-1, crystal.z);
-        Assert.Equal("35", Harness.Text("Crystals"));
 
         Harness.Run($"click {crystal.x} {crystal.y}");
         Assert.Null(Harness.Find<DropItem>());

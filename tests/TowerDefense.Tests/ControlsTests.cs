@@ -44,6 +44,23 @@ public class ControlsTests
     }
 
     [Fact]
+    public void ClickModeBuildsOnEveryPlotShapeWithinTheGoldAndTheUpgradeCap()
+    {
+        // (-7, 2) is a corner plot; the Big preview past the gold goes with the panel.
+        Harness.Game(4);
+        Harness.Run("click -7 2", "press TowerFrostButton", "press TowerFrostButton", "click -5 1", "press TowerBigButton", "press TowerBigButton");
+        Assert.Equal("80", Harness.Text("Gold"));
+        Assert.Equal(TowerTypes.Frost, Assert.Single(UnityEngine.Object.FindObjectsOfType<TowerController>()).GetTowerType());
+        Assert.Null(GameObject.Find("BuyTowerPanel"));
+
+        // Level 1 caps upgrades at level 1.
+        Harness.Game(1);
+        Harness.Run("click 0 0", "press TowerSimpleButton", "press TowerSimpleButton", "wait 40", "click 0 0", "press UpgradeButton");
+        Assert.Equal(("150", "6"), (Harness.Text("Gold"), Harness.Text("Damage")));
+        Assert.Equal(1, Harness.Find<TowerController>().GetLevel());
+    }
+
+    [Fact]
     public void PauseStopsTimeAndResumeBringsBackTheSpeed()
     {
         Harness.Menu();

@@ -19,8 +19,13 @@ public class PlayTests
         Assert.Equal("1 / 10", Harness.Text("Waves"));
         Assert.Equal("1 / 10", Harness.Text("NewWaveText"));
 
-        // One Simple tower cannot hold level 1: kill gold buys two more.
-        Harness.Run("press SpeedButton", "wait 4", "click -6 0", BuySimple, BuySimple, "wait 4", "click 4 -1", BuySimple, BuySimple, "wait 70");
+        // Three Simple towers cannot hold level 1: kill gold buys more.
+        Harness.Run("press SpeedButton");
+        foreach (var (wait, cell) in new[] { ("5", "-6 0"), ("4", "4 -1"), ("3", "0 1"), ("6", "-2 1"), ("4", "4 1") })
+        {
+            Harness.Run("wait " + wait, "click " + cell, BuySimple, BuySimple);
+        }
+        Harness.Run("wait 70");
         Assert.Equal("1", Harness.Text("WinLevel"));
         int lives = int.Parse(Harness.Text("Lives"));
         int stars = lives >= 19 ? 3 : lives >= 10 ? 2 : 1;

@@ -99,9 +99,10 @@ public class RulesTests
         // bridge cells beside the shore).
         Assert.Equal(new[] { BlockType.RoadBridge, BlockType.RoadUnderline }, At((3, 10), (4, 10)));
 
-        // For plots "top" is row j + 1; one open side, or two opposite ones, keep PlaceToBuild.
-        Assert.Equal(new[] { BlockType.PlaceToBuildCornerTopRight, BlockType.PlaceToBuild, BlockType.PlaceToBuildCornerTopLeft, BlockType.PlaceToBuild,
-            BlockType.PlaceToBuildCornerBottomRight, BlockType.PlaceToBuildCornerBottomLeft, BlockType.PlaceToBuildAllCorner,
+        // For plots too "top" is row j - 1: with top and left open the piece is BottomRight; one open side,
+        // or two opposite ones, keep PlaceToBuild.
+        Assert.Equal(new[] { BlockType.PlaceToBuildCornerBottomRight, BlockType.PlaceToBuild, BlockType.PlaceToBuildCornerBottomLeft, BlockType.PlaceToBuild,
+            BlockType.PlaceToBuildCornerTopRight, BlockType.PlaceToBuildCornerTopLeft, BlockType.PlaceToBuildAllCorner,
             BlockType.PlaceToBuildDoubleCornerRight, BlockType.PlaceToBuild, BlockType.PlaceToBuildDoubleCornerLeft },
             At((5, 1), (5, 2), (5, 3), (6, 2), (7, 1), (7, 3), (5, 13), (7, 5), (7, 6), (7, 7)));
     }

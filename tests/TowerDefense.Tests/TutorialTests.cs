@@ -35,12 +35,15 @@ public class TutorialTests
         Assert.Null(GameObject.Find("TutorialNode"));
         Harness.Run("wait 1");
         Assert.Equal("1 / 10", Harness.Text("Waves"));
+        // The level-start banner's hide does not cut wave 1's banner short.
+        Harness.Run("wait 2");
+        Assert.Equal("1 / 10", Harness.Text("NewWaveText"));
     }
 
     [Fact]
     public void Level2UpgradesTheLevelsTower()
     {
-        Harness.Game(2);
+        Harness.Game(2, true);
         Harness.Run("wait 0.5");
         Assert.Equal("HintText3", Hint());
         Assert.NotNull(GameObject.Find("TutorialWorldSpaceHand(Clone)"));
@@ -54,6 +57,9 @@ public class TutorialTests
         Assert.Null(GameObject.Find("TutorialWorldSpaceHand(Clone)"));
         Assert.Equal("90", Harness.Text("Gold"));
         Assert.Equal(2, OpenTowerButtons());
+        // The opened towers can be dragged out at once: 90 gold covers a Simple.
+        Harness.Run("click -1 0", "drag TowerSimpleButton -5 -1");
+        Assert.Equal("40", Harness.Text("Gold"));
         Harness.Run("wait 1");
         Assert.Equal("1 / 12", Harness.Text("Waves"));
     }
