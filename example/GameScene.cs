@@ -66,7 +66,7 @@ public static class GameScene
         var lightningButton = SkillButton(panel, "LightningButton", 1);
         var timer = Kit.Label("LightningTimer", lightningButton.transform.Find("Enabled").gameObject);
         timer.gameObject.SetActive(false);
-        var price = Kit.Label("LightningPrice", lightningButton.transform.Find("Enabled").gameObject);
+        var price = Kit.Label("LightningPrice", lightningButton.transform.Find("Enabled").gameObject, "25");
         var cursors = Kit.Make("AbilityCursors");
         var lightningCursor = Prefabs.Asset("LightningCursor", cursors);
         var frostBlastCursor = Prefabs.Asset("FrostBlastCursor", cursors);

@@ -2,6 +2,7 @@
 using System;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -76,6 +77,8 @@ public static class Host
             case "key":
                 Engine.PressKey(Enum.Parse<KeyCode>(words[1], true), words.Length > 2 && words[2] == "shift");
                 Engine.Step();
+                // What the key opened starts in the next frame.
+                Engine.Step();
                 break;
             case "buildmode":
                 GameScene.DragMode = words[1] == "drag";
@@ -92,6 +95,8 @@ public static class Host
                 {
                     SceneManager.LoadScene(words[1]);
                 }
+                // The load, the scene's first frame and what that frame opened.
+                Engine.Step();
                 Engine.Step();
                 Engine.Step();
                 break;
@@ -114,6 +119,28 @@ public static class Host
         foreach (Animator animator in UnityEngine.Object.FindObjectsOfType<Animator>().Where(a => a.calls.Any(c => c.StartsWith("Play "))))
         {
             Console.WriteLine(animator.transform.parent?.name + "/" + animator.name + ": " + animator.calls.Last(c => c.StartsWith("Play ")));
+        }
+        FieldInfo health = typeof(EnemyController).GetField("_health", BindingFlags.Instance | BindingFlags.NonPublic);
+        foreach (EnemyController enemy in UnityEngine.Object.FindObjectsOfType<EnemyController>())
+        {
+            Console.WriteLine("enemy " + enemy.name + " at " + (Vector2)enemy.transform.position + " health " + health.GetValue(enemy));
+        }
+        foreach (TowerController tower in UnityEngine.Object.FindObjectsOfType<TowerController>())
+        {
+            Console.WriteLine("tower " + tower.GetTowerType() + " " + tower.GetLevel() + " at " + (Vector2)tower.transform.position);
+        }
+        foreach (DropItem crystal in UnityEngine.Object.FindObjectsOfType<DropItem>())
+        {
+            Console.WriteLine("crystal at " + (Vector2)crystal.transform.position);
+        }
+        foreach (Cloud cloud in UnityEngine.Object.FindObjectsOfType<Cloud>())
+        {
+            Console.WriteLine("cloud at " + (Vector2)cloud.transform.position);
+        }
+        AudioSource music = UnityEngine.Object.FindObjectOfType<MusicPlayer>()?.GetComponent<AudioSource>();
+        if (music != null && music.isPlaying)
+        {
+            Console.WriteLine("music " + music.clip.name);
         }
         Console.WriteLine("timeScale " + Time.timeScale.ToString(CultureInfo.InvariantCulture));
         Console.WriteLine("camera " + (Vector2)Camera.main.transform.position);
