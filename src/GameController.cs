@@ -373,13 +373,14 @@ public class GameController : MonoBehaviour, ILevelBuilderDelegate, IEnemyDelega
     public void BuyTower()
     {
         // Only a balance that covers the price buys; otherwise the unbought preview is removed.
-        if (TowersHelper.GetPrice(_towerTypeToBuild, 1) > _gold)
+        int price = TowersHelper.GetPrice(_towerTypeToBuild, 1);
+        if (price > _gold)
         {
             DeselectTower();
             return;
         }
 
-        ChangeGold(-TowersHelper.GetPrice(_towerTypeToBuild,1));
+        ChangeGold(-price);
 
         if (_selectedTower != null)
         {
