@@ -284,8 +284,10 @@ public class EditorGrid : MonoBehaviour, ILevelGridGeneratable
   {
     if (_lineRenderer != null) {
       _lineRenderer.enabled = true;
-      // A temporary flash, hidden by Update after half a second.
-      _timeToHideLineRenderer = 0.5f;
+      // A temporary flash, hidden by Update after half a second; a permanent border stays.
+      if (_timeToHideLineRenderer != -1) {
+        _timeToHideLineRenderer = 0.5f;
+      }
     }
   }
 

@@ -120,12 +120,14 @@ public class EnemyController : MonoBehaviour {
 				else {
 					
 					_tr.Translate(moveVector, Space.World);
-					// Works only if the keeper keeps returning points that differ from the current
-					// position; a target equal to the position takes zero travel and the loop
-					// advances again.
 					deltaMove -= moveVector.magnitude;
 					
 					FindNextMovePoint();
+					// At the path's end the next target is the current position; the enemy waits
+					// there for the end point instead of looping on zero-length steps.
+					if (_targetMovePosition == _tr.position) {
+						break;
+					}
 					
 				}
 				

@@ -354,6 +354,7 @@ public class GameController : MonoBehaviour, ILevelBuilderDelegate, IEnemyDelega
                 return true;
             }
 
+            RemoveTowerFromTowersArray(_selectedTower);
             _selectedTower.Destroy();
         }
 

@@ -286,18 +286,17 @@ public class LevelBuilder2d : MonoBehaviour
    
     
     /// <summary>
-    /// This is the reverse of the grid-to-world mapping and returns (row, column). Each world
-    /// coordinate is rounded half away from zero before the level origin is subtracted. The origin
-    /// is cast to int, which truncates toward zero, so a field with an odd size has a half-cell
-    /// origin that gets cut off.
+    /// This is the reverse of the grid-to-world mapping and returns (row, column) for a cell
+    /// centre. The origin is cast to int, which truncates toward zero, so a field with an odd size
+    /// has a half-cell origin that gets cut off and whole-number cell centres.
     /// </summary>
     public Vector2Int ConvertWorldPositionToGridPositionInCells(Vector3 worldPoint)
     {
         Debug.Log("Level pos = " + _levelPosition);
-        // The cast to int truncates, so the ±0.5 is added first to make it round away from zero.
-        // For example 2.4 becomes 2 and -2.6 becomes -3.
-        int xRed =  worldPoint.x > 0 ? (int)(worldPoint.x + 0.5f) : (int)(worldPoint.x - 0.5f);
-        int yRed = worldPoint.y > 0 ? (int) (worldPoint.y + 0.5f) : (int)(worldPoint.y  - 0.5f);
+        // On an even field the centres are halves: x is floored and y, whose rows run downward,
+        // is taken up. For example x 1.5 gives 1 and y -1.5 gives -1.
+        int xRed = Mathf.FloorToInt(worldPoint.x);
+        int yRed = Mathf.CeilToInt(worldPoint.y);
         Vector2Int cellPos = new Vector2Int((int)_levelPosition.y-yRed, xRed - (int)_levelPosition.x);
         return cellPos;
     }

@@ -65,7 +65,8 @@ public class MoveByDrag : MonoBehaviour
         if (_touchCollidedWithUI)
             return;
 
-        if (_isActive && Input.GetMouseButton(0))
+        // A desktop holds the mouse with no touch; only a touch drags.
+        if (_isActive && Input.GetMouseButton(0) && Input.touchCount > 0)
         {
 			Touch touch = Input.GetTouch(0);
 

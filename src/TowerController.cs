@@ -14,6 +14,8 @@ public class TowerController : MonoBehaviour, ITower
     /// </summary>
     public const int cMaximumShotsWithSoundCount = 3;
     public static int sShotsWithSoundWhileLastMoment = 0;
+    // This tower's sounds still in the shared count.
+    int _shotsWithSoundCounted;
 
     [SerializeField] private GameObject _bullet;
     [SerializeField] private GameObject _rangeCircle1UnitSize;
@@ -283,6 +285,7 @@ public class TowerController : MonoBehaviour, ITower
 
     void DescreaseShotsWithSoundCount()
     {
+        _shotsWithSoundCounted--;
         sShotsWithSoundWhileLastMoment--;
         if (sShotsWithSoundWhileLastMoment < 0)
             sShotsWithSoundWhileLastMoment = 0;
@@ -414,9 +417,17 @@ public class TowerController : MonoBehaviour, ITower
     {
         _audioSource.PlayOneShot(_shotSound, volume);
         ++sShotsWithSoundWhileLastMoment;
+        ++_shotsWithSoundCounted;
 
         // The count drops after 0.4 s, and the decrement clamps at 0.
         Invoke("DescreaseShotsWithSoundCount", cShowLastMomentDelay);
+    }
+
+    void OnDestroy()
+    {
+        // Destroying the tower cancels its pending decrements, so its sounds leave the count here.
+        while (_shotsWithSoundCounted > 0)
+            DescreaseShotsWithSoundCount();
     }
 
     void UpdateTarget()

@@ -447,8 +447,13 @@ namespace UnityEngine
 
         private static void DestroyComponent(Component c)
         {
+            MonoBehaviour b = c as MonoBehaviour;
+            if ((object)b != null && b._awoken && !b._destroyed)
+            {
+                Send(b, "OnDestroy", null);
+            }
             c._destroyed = true;
-            if (c is MonoBehaviour b)
+            if ((object)b != null)
             {
                 CancelInvoke(b, null);
                 StopCoroutines(b);

@@ -43,7 +43,10 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode key) => _keys.Contains(key);
         public static bool GetKey(KeyCode key) => _keys.Contains(key) || (_shift && key == KeyCode.LeftShift);
 
-        // Position = the mouse; deltaPosition = its move since the last frame (zero in the frame of the press).
+        // One touch while the mouse is held: position = the mouse; deltaPosition = its move since the last frame
+        // (zero in the frame of the press).
+        public static int touchCount => _button ? 1 : 0;
+
         public static Touch GetTouch(int index)
         {
             return new Touch { position = _mousePosition, deltaPosition = _delta };

@@ -199,6 +199,7 @@ namespace UnityEngine
         public static float Pow(float f, float p) => (float)Math.Pow(f, p);
         public static float Round(float f) => (float)Math.Round(f);
         public static int CeilToInt(float f) => (int)Math.Ceiling(f);
+        public static int FloorToInt(float f) => (int)Math.Floor(f);
         public static float Clamp01(float value) => value < 0 ? 0 : value > 1 ? 1 : value;
     }
 

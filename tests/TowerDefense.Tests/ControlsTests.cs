@@ -44,6 +44,21 @@ public class ControlsTests
     }
 
     [Fact]
+    public void TowerSoldJustAfterAShotSoundTakesItOutOfTheCount()
+    {
+        Harness.Game(3);
+        Harness.Run("click -7 1", "press TowerSimpleButton", "press TowerSimpleButton");
+        for (int frame = 0; frame < 1000 && TowerController.sShotsWithSoundWhileLastMoment == 0; frame++)
+        {
+            Harness.Run("wait 0.02");
+        }
+        Assert.Equal(1, TowerController.sShotsWithSoundWhileLastMoment);
+        Harness.Run("click -7 1", "press SellButton", "press SellButton");
+        Assert.Null(Harness.Find<TowerController>());
+        Assert.Equal(0, TowerController.sShotsWithSoundWhileLastMoment);
+    }
+
+    [Fact]
     public void ClickModeBuildsOnEveryPlotShapeWithinTheGoldAndTheUpgradeCap()
     {
         // (-7, 2) is a corner plot; the Big preview past the gold goes with the panel.
@@ -52,6 +67,11 @@ public class ControlsTests
         Assert.Equal("80", Harness.Text("Gold"));
         Assert.Equal(TowerTypes.Frost, Assert.Single(UnityEngine.Object.FindObjectsOfType<TowerController>()).GetTowerType());
         Assert.Null(GameObject.Find("BuyTowerPanel"));
+
+        // A Big preview (rows 4 and 5) swapped for a Simple one frees row 4.
+        Harness.Game(7);
+        Harness.Run("click -6 0", "press TowerBigButton", "press TowerSimpleButton");
+        Assert.True(Harness.Find<GameController>().IsCellEmpty(new Vector2Int(4, 4)));
 
         // Level 1 caps upgrades at level 1.
         Harness.Game(1);

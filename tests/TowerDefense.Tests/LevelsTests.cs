@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -23,6 +24,31 @@ public class LevelsTests
             Assert.Equal("0 / " + new WavesBuilder(level).GetWavesCount(), Harness.Text("Waves"));
             Assert.Equal(new[] { data.path1, data.path2, data.path3, data.path4 }.Count(p => p.Count > 0), Object.FindObjectsOfType<EnemySpawner>().Length);
             Assert.Equal(data.towers.Count, Object.FindObjectsOfType<TowerController>().Length);
+        }
+    }
+
+    [Fact]
+    public void TowerStandOnAnEvenFieldTakesItsOwnCell()
+    {
+        // Level 1 with one column and one row more (20 x 10) and a Simple stand at row 5, column 13.
+        LevelData data = Read(1), even = new LevelData(20, 10) { path1 = data.path1 };
+        for (int row = 0; row < data.field.Length; row++)
+        {
+            data.field[row].cells.CopyTo(even.field[row].cells, 0);
+        }
+        even.field[5].cells[13] = (int)BlockType.TowerSimple1;
+        string file = Path.Combine(Application.dataPath, "Resources", "Levels", "29.json");
+        File.WriteAllText(file, JsonUtility.ToJson(even));
+        try
+        {
+            Harness.Game(29);
+            var game = Harness.Find<GameController>();
+            Assert.False(game.IsCellEmpty(new Vector2Int(5, 13)));
+            Assert.True(game.IsCellEmpty(new Vector2Int(6, 14)));
+        }
+        finally
+        {
+            File.Delete(file);
         }
     }
 

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -35,6 +36,21 @@ public class PlayTests
 
         Harness.Run("press NextLevelButton");
         Assert.Equal("0 / 12", Harness.Text("Waves"));
+    }
+
+    [Fact]
+    public void EnemyWaitsAtTheLastPointOfARouteWithNoEndPoint()
+    {
+        Harness.Game(1);
+        // Down from (0, 12) to (0, 10), then right to (2, 10), away from the level's end point.
+        var route = new PathFinder();
+        route.AddMovePoint(new Vector3(0, 10), 1);
+        route.AddMovePoint(new Vector3(2, 10), 2);
+        Transform enemy = new EnemyBuilder(route, new Vector3(0, 12)).CreateEnemy(EnemyType.Normal, 10, 1, false, null).transform;
+        Assert.True(Task.Run(() => Harness.Run("wait 4")).Wait(10000), "the frames hang");
+        Vector3 end = enemy.position;
+        Harness.Run("wait 1");
+        Assert.Equal((2f, end), (end.x, enemy.position));
     }
 
     [Fact]
