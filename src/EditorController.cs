@@ -350,7 +350,9 @@ public class EditorController : MonoBehaviour, ILevelGridDelegate
 
   void RemoveLastDecorationObject()
   {
-    // Throws when the list is empty; keys Q and W call this with no count check.
+    if (_levelData.objects.Count == 0) {
+      return;
+    }
     _levelData.objects.RemoveAt(_levelData.objects.Count - 1);
     Destroy(_decorationObjects[_decorationObjects.Count - 1]);
     _decorationObjects.RemoveAt(_decorationObjects.Count - 1);
@@ -367,6 +369,9 @@ public class EditorController : MonoBehaviour, ILevelGridDelegate
 
   void RemoveLastTower()
   {
+    if (_levelData.towers.Count == 0) {
+      return;
+    }
     _levelData.towers.RemoveAt(_levelData.towers.Count - 1);
     Destroy(_towerObjects[_towerObjects.Count - 1]);
     _towerObjects.RemoveAt(_towerObjects.Count - 1);

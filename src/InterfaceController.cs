@@ -149,14 +149,13 @@ public class InterfaceController : MonoBehaviour, IDragButtonsDelegate
 			
 			if (number == 0)
 			{
-				// Hint 0 leaves HintText6 untouched, unlike every other branch, so a previously
-				// shown HintText6 stays active.
 				hintTransform.Find("HintText").gameObject.SetActive(true);
 				hintTransform.Find("HintText1").gameObject.SetActive(false);
 				hintTransform.Find("HintText2").gameObject.SetActive(false);
 				hintTransform.Find("HintText3").gameObject.SetActive(false);
 				hintTransform.Find("HintText4").gameObject.SetActive(false);
 				hintTransform.Find("HintText5").gameObject.SetActive(false);
+				hintTransform.Find("HintText6").gameObject.SetActive(false);
 			}
 			else if (number == 1)
 			{

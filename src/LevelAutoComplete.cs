@@ -258,7 +258,7 @@ public class LevelAutoComplete : MonoBehaviour
                     // Right border: the anchor is the lowest-j end of an empty column run whose
                     // cells have ground at i+1. The cells at j-1 in columns i and i+1, and the
                     // cell at j+1, must not be ground.
-                    if (!isSelfGround && j > 0 && i + 1 < matrixSize.x && IsGround(level[j].cells[i + 1]))
+                    if (!isSelfGround && i + 1 < matrixSize.x && IsGround(level[j].cells[i + 1]))
                     {
                         if (j == 0 || !IsGround(level[j - 1].cells[i]))
                         {

@@ -76,6 +76,8 @@ public class SpecialAbilitiesController : MonoBehaviour, IDropItemDelegate, IDra
             _lightningPrice.GetComponent<Text>().text = price.ToString();
             _skillReload = 60.0f;
         }
+        // The button follows the new price.
+        SetCrystals(_crystals);
     }
 
     public void TryDropChanceAndDropItem(Vector3 position) {
