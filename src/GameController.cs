@@ -33,7 +33,6 @@ public class GameController : MonoBehaviour, ILevelBuilderDelegate, IEnemyDelega
     private IWavesBuilder _waveBuilder;
     private SoundController _soundController;
     private AdMobHelper _admobHelper;
-    //2d
 
     private EditorGrid _gridController;
     private LevelBuilder2d _builder;
@@ -93,7 +92,6 @@ public class GameController : MonoBehaviour, ILevelBuilderDelegate, IEnemyDelega
         _specialAbilitiesController = FindObjectOfType<SpecialAbilitiesController>();
         _specialAbilitiesController.SetObjectToDisableWhileDraggingAbility(_gridController);
 
-        //2d
         GameObject levelBuilderObj = Instantiate(_levelBuilderPrefab);
         _builder = levelBuilderObj.GetComponent<LevelBuilder2d>();
         _builder.Delegate = this;
@@ -127,16 +125,16 @@ public class GameController : MonoBehaviour, ILevelBuilderDelegate, IEnemyDelega
         // for null.
         if (GameData.GetData(DataKey.NoAd) != 1)
         {
-            _admobHelper = GameObject.Find("AdMobHelper").gameObject.GetComponent<AdMobHelper>();
+            _admobHelper = GameObject.Find("AdMobHelper").GetComponent<AdMobHelper>();
         }
 
         int levelFinished = GameData.GetData(DataKey.LevelFinished);
         // The rate-us screen needs at least 10 finished levels, and the community screen needs 30.
         // Each is shown at most once, because its flag is stored.
-        bool showedDuringSevenLevels = levelFinished >= 10;
+        bool tenLevelsFinished = levelFinished >= 10;
         bool showRateUs = GameData.GetData(DataKey.DeveloperRateUsShowed) == 0;
 
-        if (showedDuringSevenLevels)
+        if (tenLevelsFinished)
         {
             if (showRateUs)
             {
@@ -145,10 +143,10 @@ public class GameController : MonoBehaviour, ILevelBuilderDelegate, IEnemyDelega
             }
             else if (Application.systemLanguage == SystemLanguage.Russian)
             {
-                bool showedDuringFifteenLevels = levelFinished >= 30;
+                bool thirtyLevelsFinished = levelFinished >= 30;
                 bool showCommunity = GameData.GetData(DataKey.DeveloperCommunityJoinShowed) == 0;
 
-                if (showedDuringFifteenLevels && showCommunity)
+                if (thirtyLevelsFinished && showCommunity)
                 {
                     _developerCommunityJoinScreen.SetActive(true);
                     GameData.SetData(DataKey.DeveloperCommunityJoinShowed, 1);
@@ -223,36 +221,36 @@ public class GameController : MonoBehaviour, ILevelBuilderDelegate, IEnemyDelega
 
     private void SetupTowers()
     {
-        int _towersOpened = 7;
+        int towersOpened = 7;
 
         // Level 2 opens no towers until the game starts;
         // CheckGameStartedAndInvokeFirstWaveAndHideHints then opens 2.
         if (SelectedLevel == 2)
         {
-            _towersOpened = 0;
+            towersOpened = 0;
         }
         else if (SelectedLevel < 3)
         {
-            _towersOpened = 2;
+            towersOpened = 2;
         }
         else if (SelectedLevel < 4)
         {
-            _towersOpened = 3;
+            towersOpened = 3;
         }
         else if (SelectedLevel <= 6)
         {
-            _towersOpened = 4;
+            towersOpened = 4;
         }
         else if (SelectedLevel < 10)
         {
-            _towersOpened = 5;
+            towersOpened = 5;
         }
         else if (SelectedLevel < 10)
         {
-            _towersOpened = 6;
+            towersOpened = 6;
         }
 
-        _interfaceController.SetTowerOpened(_towersOpened);
+        _interfaceController.SetTowerOpened(towersOpened);
 
         // This is the highest tower level that can be bought: level 1 gives 1, levels 2 to 9 give
         // 2, and later levels give 3.
@@ -477,9 +475,6 @@ public class GameController : MonoBehaviour, ILevelBuilderDelegate, IEnemyDelega
 
     private void SetupInterfaceWavesPanel()
     {
-        Wave firstWave = _waveBuilder.CreateWave(1);
-        int enemiHealth = firstWave.enemyHealth;
-
         _interfaceController.SetWave(0, _maxWave, 0, EnemyType.Normal, 0, EnemyType.Normal);
     }
 
@@ -517,13 +512,6 @@ public class GameController : MonoBehaviour, ILevelBuilderDelegate, IEnemyDelega
                 {
                     _currentPathNumber = 0;
                 }
-            }
-
-            int nextWaveHealh = 0;
-
-            if (_currentWave < _maxWave)
-            {
-                nextWaveHealh = _waveBuilder.CreateWave(_currentWave + 1).enemyHealth;
             }
 
             int currentWaveHealh = wave.enemyHealth;
@@ -733,7 +721,7 @@ public class GameController : MonoBehaviour, ILevelBuilderDelegate, IEnemyDelega
         _interfaceController.ShowTowersPanel(_buildMode == BuildMode.DragFromUI);
     }
 
-    #region FloatArray
+    #region Towers array
     private void AddTowerToTowersArray(ITower tower, Vector2Int arrayIndex)
     {
         Debug.Log("tower built at" + arrayIndex);
@@ -855,7 +843,7 @@ public class GameController : MonoBehaviour, ILevelBuilderDelegate, IEnemyDelega
         {
             // Only buildable cells and tower stands react; any other click closes the panels.
             if (LevelAutoComplete.IsPlaceToBuild((int)type) ||
-               ((int)type >= (int)BlockType.TowerSimple1 && (int)type <= (int)BlockType.TowerSniper3))
+               (type >= BlockType.TowerSimple1 && type <= BlockType.TowerSniper3))
             {
                 ITower tower = _gameObjectsGrid[gridPosition.x, gridPosition.y];
                 if (tower != null && tower.IsGameObjectActive())
@@ -893,8 +881,8 @@ public class GameController : MonoBehaviour, ILevelBuilderDelegate, IEnemyDelega
                     else
                     {
                         // Clicking an unbought preview again buys it.
-                        bool pack = PreviewTower((int)tower.GetTowerType());
-                        if (pack)
+                        bool bought = PreviewTower((int)tower.GetTowerType());
+                        if (bought)
                         {
                             _interfaceController.ShowTowersPanel(false);
                         }
@@ -933,7 +921,7 @@ public class GameController : MonoBehaviour, ILevelBuilderDelegate, IEnemyDelega
             ITower tower = _gameObjectsGrid[gridPosition.x, gridPosition.y];
             
             //Use only UI state of game
-            if((int)_towerTypeToBuild != (int)TowerTypes.None)
+            if(_towerTypeToBuild != TowerTypes.None)
             {
                 if(tower ==null)
                 {

@@ -18,26 +18,26 @@ public class WavesBuilder : IWavesBuilder
     {
         _level = level;
 
-        int maximumLevels = GetWavesCount();
+        int wavesCount = GetWavesCount();
         _currentDifficultyCoefficient = c_difficultyCoefficient;
 
         // The coefficient shrinks gold per health point each wave and is tuned for 20 waves. Each
         // wave above or below 20 multiplies or divides it by 1.0020345: 10 waves give about 0.963,
         // 25 waves about 0.993.
-        if (maximumLevels > c_defaultMaxWaveForDifficultyCoefficient)
+        if (wavesCount > c_defaultMaxWaveForDifficultyCoefficient)
         {
-            _currentDifficultyCoefficient *= Mathf.Pow(1.0020345f, maximumLevels - c_defaultMaxWaveForDifficultyCoefficient);
+            _currentDifficultyCoefficient *= Mathf.Pow(1.0020345f, wavesCount - c_defaultMaxWaveForDifficultyCoefficient);
         }
-        else if (maximumLevels < c_defaultMaxWaveForDifficultyCoefficient)
+        else if (wavesCount < c_defaultMaxWaveForDifficultyCoefficient)
         {
-            _currentDifficultyCoefficient /= Mathf.Pow(1.0020345f, c_defaultMaxWaveForDifficultyCoefficient - maximumLevels);
+            _currentDifficultyCoefficient /= Mathf.Pow(1.0020345f, c_defaultMaxWaveForDifficultyCoefficient - wavesCount);
         }
 
         // Gold per enemy health point at wave 1, indexed by level - 1, so levels 1 to 30 are
         // covered.
-        float[] gr = new float[30] { 18.11f, 15f, 11.7f, 11.9f, 16.57f, 12.81f, 12.07f, 11.55f, 11.3f, 9.39f, 9.32f, 9.24f, 9.17f, 9.1f, 9.02f, 8.95f, 8.88f, 8.81f, 8.74f, 8.67f, 8.6f, 8.53f, 8.46f, 8.39f, 8.33f, 8.26f, 8.2f, 8.13f, 8.06f, 8f };
+        float[] goldPerEnemyHealthAt1WavePerLevel = new float[30] { 18.11f, 15f, 11.7f, 11.9f, 16.57f, 12.81f, 12.07f, 11.55f, 11.3f, 9.39f, 9.32f, 9.24f, 9.17f, 9.1f, 9.02f, 8.95f, 8.88f, 8.81f, 8.74f, 8.67f, 8.6f, 8.53f, 8.46f, 8.39f, 8.33f, 8.26f, 8.2f, 8.13f, 8.06f, 8f };
 
-        _currentGoldPerEnemyHealthAt1Wave = gr[_level - 1];
+        _currentGoldPerEnemyHealthAt1Wave = goldPerEnemyHealthAt1WavePerLevel[_level - 1];
     }
 
     int GetEnemiesCount()
@@ -87,7 +87,7 @@ public class WavesBuilder : IWavesBuilder
         {
             // Boss: (int)(10 * 0.8) + 1 = 9 enemies dealing 5 damage each. Slow: 5 enemies, double
             // reward, 2 damage.
-            enemiesCount = (int)(enemiesCount * c_goldForKillIncreasePerWave) + 1;
+            enemiesCount = (int)(enemiesCount * 0.8f) + 1;
             enemyDamage = 5;
         }
         else if (waveType == WaveType.Slow)
@@ -112,7 +112,7 @@ public class WavesBuilder : IWavesBuilder
     int[] GenerateHealthArray(int startGold, float goldPerEnemyHealthAt1Wave, int enemiesPerWave, int startGoldForKill, float goldForKillIncreasePerWave, float difficultyCoefficient)
     {
         const int maxWaves = 25;
-        int[] arr = new int[maxWaves];
+        int[] healthPerWave = new int[maxWaves];
         int[] goldPerWave = new int[maxWaves];
         int[] goldWithoutKillsPerWave = new int[maxWaves];
         float[] goldPerEnemyHealthPerWave = new float[maxWaves];
@@ -161,7 +161,7 @@ public class WavesBuilder : IWavesBuilder
             }
             else if (i == 1)
             {
-                multiplier = c_goldForKillIncreasePerWave;
+                multiplier = 0.8f;
             }
             else if (i == 2)
             {
@@ -170,10 +170,10 @@ public class WavesBuilder : IWavesBuilder
 
             // For example, 200 gold at 11.7 gold per health point in wave 1 gives round(0.7 * 200
             // / 11.7) = 12.
-            arr[i] = (int)Mathf.Round((multiplier * goldWithoutKillsPerWave[i]) / goldPerEnemyHealthPerWave[i]);
+            healthPerWave[i] = (int)Mathf.Round((multiplier * goldWithoutKillsPerWave[i]) / goldPerEnemyHealthPerWave[i]);
         }
 
-        return arr;
+        return healthPerWave;
     }
 
     WaveType GetWaveType(int waveNumber)
