@@ -20,8 +20,8 @@ public class FakeGameController : MonoBehaviour, ILevelBuilderDelegate, IEnemyDe
 		
 		Time.timeScale = 1;
 		
-		GameObject levelGrdObj = Instantiate(_levelGridPrefab);
-		EditorGrid levelGrid = levelGrdObj.GetComponent<EditorGrid>();
+		GameObject levelGridObj = Instantiate(_levelGridPrefab);
+		EditorGrid levelGrid = levelGridObj.GetComponent<EditorGrid>();
 		
 		GameObject levelBuilderObj = Instantiate(_levelBuilderPrefab);
 		LevelBuilder2d levelBuilder = levelBuilderObj.GetComponent<LevelBuilder2d>();
@@ -34,7 +34,7 @@ public class FakeGameController : MonoBehaviour, ILevelBuilderDelegate, IEnemyDe
 		levelBuilder.SetAdditionalFakeCellsCount(4);
 		
 		LevelData levelData = LevelReader.GetLevelData(99);
-		levelData.@field = LevelAutoComplete.AutoComplete(levelData.@field);
+		levelData.field = LevelAutoComplete.AutoComplete(levelData.field);
 		
 		
 		

@@ -37,23 +37,23 @@ public class GameData
                 // This counts down to the highest tower index whose required level is reached by
                 // the next level to play. It assumes that index 0 or another low index is always
                 // reachable, or the loop never stops.
-                int finishedLevel = GetData(DataKey.LevelFinished) + 1;
-                int towerNeeded = 4;
+                int nextLevel = GetData(DataKey.LevelFinished) + 1;
+                int towerOpened = 4;
 
-                while (finishedLevel < Constants.GetLevelNeededForTower(towerNeeded))
+                while (nextLevel < Constants.GetLevelNeededForTower(towerOpened))
                 {
-                    towerNeeded--;
+                    towerOpened--;
                 }
-                return towerNeeded;
+                return towerOpened;
             case DataKey.UpgradeOpened:
-                int finishedLevelUpgrade = GetData(DataKey.LevelFinished) + 1;
-                int towerNeededUpgrade = 3;
+                int nextLevelForUpgrade = GetData(DataKey.LevelFinished) + 1;
+                int upgradeOpened = 3;
 
-                while (finishedLevelUpgrade < Constants.GetLevelNeededForTowerUpgrade(towerNeededUpgrade))
+                while (nextLevelForUpgrade < Constants.GetLevelNeededForTowerUpgrade(upgradeOpened))
                 {
-                    towerNeededUpgrade--;
+                    upgradeOpened--;
                 }
-                return towerNeededUpgrade;
+                return upgradeOpened;
             case DataKey.DeveloperRateUsShowed:
                 return PlayerPrefs.GetInt("DeveloperRateUsShowed", 0);
             case DataKey.DeveloperCommunityJoinShowed:

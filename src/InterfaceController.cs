@@ -336,15 +336,15 @@ public class InterfaceController : MonoBehaviour, IDragButtonsDelegate
 	public void ShowTowersPanel(Vector2 position)
 	{
 		HighlightTowerButton(0);
-		float addHeight = 0.0f;
+		float yOffset = 0.0f;
 		// Near the top edge the buy panel drops 2.65 units below the tap; horizontally it is
 		// clamped 3.2 units inside each screen edge, e.g. on a width of 17.8 x stays within -5.7
 		// to 5.7.
 		if (position.y > _screenSize.y / 2 - 2.35f)
 		{
-			addHeight = -2.65f;
+			yOffset = -2.65f;
 		}
-		Vector2 towerPanelPosition = new Vector2(Mathf.Min(Mathf.Max(-_screenSize.x / 2 + 3.2f, position.x), _screenSize.x / 2 - 3.2f), position.y + addHeight);
+		Vector2 towerPanelPosition = new Vector2(Mathf.Min(Mathf.Max(-_screenSize.x / 2 + 3.2f, position.x), _screenSize.x / 2 - 3.2f), position.y + yOffset);
 		_buyTowerPanel.transform.position = towerPanelPosition;
 		_buyTowerPanel.SetActive(true);
 	}
@@ -405,10 +405,10 @@ public class InterfaceController : MonoBehaviour, IDragButtonsDelegate
 
 	public void SelectBuyTowerButton(int type)
 	{
-		// PreviewTower returning true means the tap only browses, so the pending build is
-		// cancelled straight away.
-		bool browseMode = _delegate.PreviewTower(type);
-		if (browseMode)
+		// PreviewTower returns true when a second tap on the same button bought the previewed
+		// tower, so the build panel is closed.
+		bool bought = _delegate.PreviewTower(type);
+		if (bought)
 		{
 			CancelBuildButton();
 		}
@@ -453,15 +453,15 @@ public class InterfaceController : MonoBehaviour, IDragButtonsDelegate
 
 	public void SpeedButton(Image buttonImage)
 	{
-		int number = _delegate.ChangeSpeed();
+		int speedLevel = _delegate.ChangeSpeed();
 		// ChangeSpeed returns a 1-based speed index into _speedButtonsSprites.
-		buttonImage.sprite = _speedButtonsSprites[number - 1];
+		buttonImage.sprite = _speedButtonsSprites[speedLevel - 1];
 		float originalHeight = buttonImage.rectTransform.sizeDelta.y;
 		float spriteHeight = buttonImage.sprite.rect.size.y;
 		// Keeps the button's height and rescales its width to the new sprite's aspect ratio, e.g.
 		// height 80 with a 100x50 sprite gives 160x80.
-		float downScale = originalHeight / spriteHeight;
-		buttonImage.rectTransform.sizeDelta = buttonImage.sprite.rect.size * downScale;
+		float scale = originalHeight / spriteHeight;
+		buttonImage.rectTransform.sizeDelta = buttonImage.sprite.rect.size * scale;
 	}
     
 	public void RestartButton()
@@ -531,20 +531,20 @@ public class InterfaceController : MonoBehaviour, IDragButtonsDelegate
         _livesText.text = lives.ToString();
     }
 	
-	public void SetTowerOpened(int number)
+	public void SetTowerOpened(int towersOpened)
 	{
-		// Rebuilt on each call, so only buttons for towers 1 to number keep prices; button index i
+		// Rebuilt on each call, so only buttons for towers 1 to towersOpened keep prices; button index i
 		// maps to tower type i+1 at level 1.
 		_buttonPricesDictionary = new Dictionary<GameButton, int>();
 		for (int i = 0; i < _towerButtons.Length; i++)
 		{
-			int towerPlace = i + 1;
+			int towerType = i + 1;
 			GameButton button = _towerButtons[i].GetComponent<GameButton>();
-			bool opened = towerPlace <= number;
+			bool opened = towerType <= towersOpened;
 			button.SetEnabled(opened);
 			if (opened)
 			{
-				int price = TowersHelper.GetPrice((TowerTypes)(i + 1), 1);
+				int price = TowersHelper.GetPrice((TowerTypes)towerType, 1);
 				button.SetPrice(price);
 				_buttonPricesDictionary.Add(button, price);
 			}

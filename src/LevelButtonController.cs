@@ -34,7 +34,6 @@ public class LevelButtonController : MonoBehaviour
         GetComponent<Button>().interactable = true;
         SetNumber(number);
 
-        _numberText.text = number.ToString();
         _numberText.gameObject.SetActive(true);
 
         // The overlays are looked up by child name. If a child in the prefab is renamed, Find
@@ -43,14 +42,14 @@ public class LevelButtonController : MonoBehaviour
         transform.Find("LockedByProgress").gameObject.SetActive(false);
         transform.Find("LockedByDevelop").gameObject.SetActive(false);
 
-        GameObject unlockedText = transform.Find("Unlocked").gameObject;
-        unlockedText.SetActive(true);
+        GameObject unlocked = transform.Find("Unlocked").gameObject;
+        unlocked.SetActive(true);
         // The button has exactly three star icons, StarIcon1 to StarIcon3. Only stars up to
         // starsCount are recoloured and the rest are not touched. For example, starsCount 2
         // colours StarIcon1 and StarIcon2.
         for (int i = 1; i <= 3; i++)
         {
-            Image star = unlockedText.transform.Find("StarIcon" + i.ToString()).GetComponent<Image>();
+            Image star = unlocked.transform.Find("StarIcon" + i.ToString()).GetComponent<Image>();
             if (i <= starsCount)
             {
                 star.color = _fullStarColor;

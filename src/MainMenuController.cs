@@ -63,10 +63,10 @@ public class MainMenuController : MonoBehaviour
         // at least three finished levels. The flag is set even when no helper component is found.
         if (GameData.GetData(DataKey.NoAd) != 1 && !_isAdShowed && levelFinished >= minLevelForAdsToShow)
         {
-            AdMobHelper controller = GameObject.Find("AdMobHelper").gameObject.GetComponent<AdMobHelper>();
-            if (controller != null)
+            AdMobHelper adMobHelper = GameObject.Find("AdMobHelper").GetComponent<AdMobHelper>();
+            if (adMobHelper != null)
             {
-                controller.ShowInterstitial();
+                adMobHelper.ShowInterstitial();
             }
 
             _isAdShowed = true;

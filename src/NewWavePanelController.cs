@@ -21,7 +21,7 @@ public class NewWavePanelController : MonoBehaviour {
     public void SetEnemies(int waveNumber, int maxWaveNumber, EnemyType type1, int health1, EnemyType type2, int health2) {
         // With no first enemy the call does nothing, so the panel and its pending hide are left as
         // they were.
-        if (type1 == global::EnemyType.none) {
+        if (type1 == EnemyType.none) {
             return;
         }
 

@@ -19,7 +19,7 @@ namespace BraraRel.Localization
             {
                 // Stored strings contain a literal backslash-n, which is turned into a real
                 // newline here. A missing key leaves the current text unchanged.
-                text.text = Locale.CurrentLanguageStrings[localizationKey].Replace ("\\n", "" + '\n');
+                text.text = Locale.CurrentLanguageStrings[localizationKey].Replace ("\\n", "\n");
             }
         }
 
