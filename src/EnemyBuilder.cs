@@ -32,42 +32,42 @@ public class EnemyBuilder : IEnemyBuilder
 
   public GameObject CreateEnemy(EnemyType type, int health, int price, bool boss, IEnemyDelegate enemyDelegate)
   {
-    string path = null;
+    string prefabName = null;
     // Base speed 1.3 scaled per type by Constants.
     float speed = 1.3f * Constants.GetEnemySpeedMultipler(type);
-    bool resistance = false;
+    bool slowResist = false;
     int damage = Constants.GetEnemyDamage(type);
 
     switch (type) {
       case EnemyType.Normal:
-        path = "enemyNormal";
+        prefabName = "enemyNormal";
         break;
       case EnemyType.Fast:
-        path = "enemyFast";
+        prefabName = "enemyFast";
         break;
       case EnemyType.Slow:
-        path = "enemySlow";
+        prefabName = "enemySlow";
         break;
       case EnemyType.SlowResist:
-        path = "enemySlowResist";
-        resistance = true;
+        prefabName = "enemySlowResist";
+        slowResist = true;
         break;
       case EnemyType.Strong:
-        path = "enemyStrong";
+        prefabName = "enemyStrong";
         break;
       case EnemyType.Boss:
-        path = "enemyBoss";
+        prefabName = "enemyBoss";
         break;
       default:
         break;
     }
 
     // Prefabs must be at Resources/Enemies/<name>; an unmatched type leaves the name null.
-    GameObject enemyPrefab = (GameObject)Resources.Load("Enemies/" + path, typeof(GameObject));
+    GameObject enemyPrefab = (GameObject)Resources.Load("Enemies/" + prefabName, typeof(GameObject));
     GameObject enemyObject = GameObject.Instantiate(enemyPrefab, GenerateSpawnPosition(), Quaternion.identity);
 
     EnemyController enemyController = enemyObject.GetComponent<EnemyController>();
-    enemyController.SetInitial(health, speed, resistance, damage, price);
+    enemyController.SetInitial(health, speed, slowResist, damage, price);
     enemyController.SetDelegate(enemyDelegate);
     enemyController.SetInitialMovePointPosition(_spawnPosition);
     enemyController.SetMovePointsKeeper(_movePointsKeeper);

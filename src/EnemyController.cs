@@ -297,8 +297,8 @@ public class EnemyController : MonoBehaviour {
 				else {
 					// Without a bar, the body shrinks to at least 40% of its base size. Example:
 					// half health gives 1 - 0.5 * 0.6 = 0.7 of _initialHealthScale.
-					float value = 1 - (1 - _health / _maxHealth) * 0.6f;
-					float scaleValue = _initialHealthScale * value;
+					float sizeFactor = 1 - (1 - _health / _maxHealth) * 0.6f;
+					float scaleValue = _initialHealthScale * sizeFactor;
 					_tr.localScale = new Vector3(scaleValue, scaleValue);
 				}
 			}

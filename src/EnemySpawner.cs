@@ -47,7 +47,7 @@ public class EnemySpawner : MonoBehaviour {
 			EnemyType enemyType = GetNextEnemyType();
 			// Health is cut to an int after the type multiplier; it also depends on the wave's
 			// default enemy count.
-			int health = (int)((float)_currentWave.enemyHealth * Constants.GetEnemyHealthMultipler(enemyType, _currentWave.defaultEnemiesCount));
+			int health = (int)(_currentWave.enemyHealth * Constants.GetEnemyHealthMultipler(enemyType, _currentWave.defaultEnemiesCount));
 			int price = _currentWave.enemyPrice;
 			_enemyBuilder.CreateEnemy(enemyType, health, price, false, _enemyDelegate);
 		}

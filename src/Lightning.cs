@@ -32,7 +32,7 @@ public class Lightning : MonoBehaviour
     private LineRenderer _lineRenderer1;
     private LineRenderer _lineRenderer2;
 
-    private const float _jumpMaxTime = 0.1f;
+    private const float _jumpInterval = 0.1f;
 
     private List<Transform> _hitTargets;
 
@@ -67,9 +67,9 @@ public class Lightning : MonoBehaviour
 
         // A long frame catches up several jumps. For example, with deltaTime 0.25 there are two
         // jumps and 0.05 s carries over.
-        while (_currentTime >= _jumpMaxTime)
+        while (_currentTime >= _jumpInterval)
         {
-            _currentTime -= _jumpMaxTime;
+            _currentTime -= _jumpInterval;
             bool jumped = JumpNext();
             if (jumped)
             {

@@ -137,7 +137,7 @@ public class SpecialAbilitiesController : MonoBehaviour, IDropItemDelegate, IDra
         _scriptToDisableWhileDraggingAbility = scriptToDisableWhileDraggingAbility;
     }
 
-    /// IDRAGBUTTONSDELEGATE
+    // IDragButtonsDelegate
 
     public void ButtonSelected(int number) {
         // SetObjectToDisableWhileDraggingAbility must have been called first, or this throws.
@@ -202,23 +202,23 @@ public class SpecialAbilitiesController : MonoBehaviour, IDropItemDelegate, IDra
         _lightningTimer = newTime;
         // Seconds round up and show as m:ss, e.g. 75.2 gives 76, shown as "1:16", and 5 shows as
         // "0:05".
-        int newIntTime = Mathf.CeilToInt(_lightningTimer);
+        int secondsLeft = Mathf.CeilToInt(_lightningTimer);
 
         if (_lightningTimer > 0) {
-            int sec = newIntTime % 60;
-            int min = newIntTime / 60;
-            if (sec >= 10) {
-                _lightningTimerText.text = min + ":" + sec;
+            int seconds = secondsLeft % 60;
+            int minutes = secondsLeft / 60;
+            if (seconds >= 10) {
+                _lightningTimerText.text = minutes + ":" + seconds;
             }
             else {
-                _lightningTimerText.text = min + ":0" + sec;
+                _lightningTimerText.text = minutes + ":0" + seconds;
             }
         }
     }
 
     private void CreateLightning(Vector3 position) {
         SoundController.Play(SoundTypes.BigLightning);
-        Transform target = FindNearlestTarget(position);
+        Transform target = FindFirstTargetInRange(position);
         GameObject lightning = Instantiate(_lightningPrefab);
         lightning.transform.position = new Vector3(position.x, position.y, 0);
         Lightning lightningScript = lightning.GetComponent<Lightning>();
@@ -231,7 +231,7 @@ public class SpecialAbilitiesController : MonoBehaviour, IDropItemDelegate, IDra
     /// Returns the first tagged enemy within 2 units, not necessarily the closest, or null if none
     /// is in range.
     /// </summary>
-    private Transform FindNearlestTarget(Vector2 position) {
+    private Transform FindFirstTargetInRange(Vector2 position) {
         GameObject[] enemies = GameObject.FindGameObjectsWithTag("Enemy");
         foreach (GameObject enemy in enemies) {
             if (Vector2.Distance(position, enemy.transform.position) < 2) {

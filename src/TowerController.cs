@@ -118,8 +118,8 @@ public class TowerController : MonoBehaviour, ITower
 
         if (_head != null)
         {
-            var hsr = _head.GetComponent<SpriteRenderer>();
-            hsr.enabled = !hsr.enabled;
+            var headRenderer = _head.GetComponent<SpriteRenderer>();
+            headRenderer.enabled = !headRenderer.enabled;
         }
     }
 
@@ -139,8 +139,8 @@ public class TowerController : MonoBehaviour, ITower
 
         if (_head != null)
         {
-            var hsr = _head.GetComponent<SpriteRenderer>();
-            hsr.enabled = true;
+            var headRenderer = _head.GetComponent<SpriteRenderer>();
+            headRenderer.enabled = true;
         }
     }
 
@@ -266,12 +266,12 @@ public class TowerController : MonoBehaviour, ITower
     {
         if (_bullet != null)
         {
-            GameObject cannonBall = Instantiate(_bullet);
-            cannonBall.transform.position = new Vector3(transform.position.x, _tr.position.y, 0);
-            var vb = cannonBall.GetComponent<BulletController>();
-            vb.Damage = damage;
-            vb.SetTarget(target);
-            vb.SlowRatio = _slowRatio;
+            GameObject bulletObject = Instantiate(_bullet);
+            bulletObject.transform.position = new Vector3(transform.position.x, _tr.position.y, 0);
+            var bullet = bulletObject.GetComponent<BulletController>();
+            bullet.Damage = damage;
+            bullet.SetTarget(target);
+            bullet.SlowRatio = _slowRatio;
         }
         else
         {
@@ -346,12 +346,12 @@ public class TowerController : MonoBehaviour, ITower
             return;
         }
 
-        GameObject cannonBall = Instantiate(_bullet);
-        cannonBall.transform.position = new Vector3(transform.position.x, _tr.position.y, 0);
-        var vb = cannonBall.GetComponent<Lightning>();
-        vb.Damage = _damage;
-        vb.Jumps = TowersHelper.GetLightsCount(_type, _level);
-        vb.SetTarget(target, _tr.position);
+        GameObject lightningObject = Instantiate(_bullet);
+        lightningObject.transform.position = new Vector3(transform.position.x, _tr.position.y, 0);
+        var lightning = lightningObject.GetComponent<Lightning>();
+        lightning.Damage = _damage;
+        lightning.Jumps = TowersHelper.GetLightsCount(_type, _level);
+        lightning.SetTarget(target, _tr.position);
         // Lightning resets the cooldown instead of adding to it.
         _cooldown = _fireDelay;
 
@@ -439,39 +439,39 @@ public class TowerController : MonoBehaviour, ITower
         // destroyed object compares equal to null) or out of range.
         if (_target == null || !IsPositionInsideShotRange(_target.position))
         {
-            _target = FindNearlestTarget();
+            _target = FindLeadingTarget();
         }
     }
 
     /// <summary>
-    /// Picks the in-range enemy with the greatest passed distance, the one furthest along. maxDist
+    /// Picks the in-range enemy with the greatest passed distance, the one furthest along. maxPassedDistance
     /// starts at 0 and the comparison is strict, so an enemy with passed distance 0 is never
     /// picked. Returns null when nothing qualifies.
     /// </summary>
-    Transform FindNearlestTarget()
+    Transform FindLeadingTarget()
     {
-        Transform nearlestEnemy = null;
+        Transform leadingEnemy = null;
 
-        var maxDist = 0f;
+        var maxPassedDistance = 0f;
         var enemies = GameObject.FindGameObjectsWithTag("Enemy");
 
         foreach (var enemy in enemies)
         {
             var enemyController = enemy.GetComponent<EnemyController>();
-            var dist = enemyController.GetPassedDistance();
+            var passedDistance = enemyController.GetPassedDistance();
 
-            if (dist > maxDist)
+            if (passedDistance > maxPassedDistance)
             {
                 if (IsPositionInsideShotRange(enemy.transform.position))
                 {
-                    nearlestEnemy = enemy.transform;
+                    leadingEnemy = enemy.transform;
 
-                    maxDist = dist;
+                    maxPassedDistance = passedDistance;
                 }
             }
         }
 
-        return nearlestEnemy;
+        return leadingEnemy;
     }
 
     void FindRandomTarget()
@@ -497,8 +497,7 @@ public class TowerController : MonoBehaviour, ITower
 
             if (availableTargets.Count > 0)
             {
-                var targets = availableTargets.ToArray();
-                _target = targets[Random.Range(0, availableTargets.Count)].transform;
+                _target = availableTargets[Random.Range(0, availableTargets.Count)].transform;
             }
         }
         else

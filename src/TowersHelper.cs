@@ -202,15 +202,14 @@ public class TowersHelper : MonoBehaviour
     /// </summary>
     static public int GetSellPrice(TowerTypes type, int level)
     {
-        int value = 0;
+        int totalPaid = 0;
         for (int i = 1; i <= level; i++)
         {
-            value += GetPrice(type, i);
+            totalPaid += GetPrice(type, i);
         }
 
-        var result = value / 2;
-        var truncatedResult = result - (result % 10);
-        return truncatedResult;
+        var halfPaid = totalPaid / 2;
+        return halfPaid - (halfPaid % 10);
     }
 
     /// <summary>
