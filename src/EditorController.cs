@@ -42,20 +42,20 @@ public class EditorController : MonoBehaviour, ILevelGridDelegate
     _decorationObjects = new List<GameObject>();
     _towerObjects = new List<GameObject>();
 
-    Vector2Int _gridSize;
+    Vector2Int gridSize;
     // A nonzero _level loads that level and takes its size from the data; zero starts an empty
     // field of _levelSize.
     if (_level != 0) {
       _levelData = LevelReader.GetLevelData(_level);
       // Width is the cell count of row 0 and height is the row count, so every row is assumed to
       // have as many cells as row 0.
-      _gridSize = new Vector2Int(_levelData.field[0].cells.Length, _levelData.field.Length);
+      gridSize = new Vector2Int(_levelData.field[0].cells.Length, _levelData.field.Length);
     }
     else {
-      _gridSize = _levelSize;
-      _levelData = new LevelData(_gridSize.x, _gridSize.y);
-      for (int i = 0; i < _gridSize.y; i++) {
-        for (int j = 0; j < _gridSize.x; j++) {
+      gridSize = _levelSize;
+      _levelData = new LevelData(gridSize.x, gridSize.y);
+      for (int i = 0; i < gridSize.y; i++) {
+        for (int j = 0; j < gridSize.x; j++) {
           _levelData.field[i].cells[j] = 0;
         }
       }
@@ -63,7 +63,7 @@ public class EditorController : MonoBehaviour, ILevelGridDelegate
     GameObject editorGridObject = Instantiate(_editorGridPrefab);
     EditorGrid editorGrid = editorGridObject.GetComponent<EditorGrid>();
     editorGrid.SetDelegate(this);
-    editorGrid.AddLineRendererPermanent(_gridSize);
+    editorGrid.AddLineRendererPermanent(gridSize);
     // Editor clicks land exactly under the pointer, with no finger offset applied.
     Constants.FingerOffset = Vector3.zero;
 
@@ -125,7 +125,7 @@ public class EditorController : MonoBehaviour, ILevelGridDelegate
     // 214 % 214 = 0, which wraps back to TowerSimple1.
     if (Input.GetKeyDown(KeyCode.Alpha1)) {
       ChangeBuildMode(1);
-      if ((int)_currentBlockType >= 211 && (int)_currentBlockType <= 213) {
+      if (_currentBlockType >= BlockType.TowerSimple1 && _currentBlockType <= BlockType.TowerSimple3) {
         _currentBlockType = (BlockType)(((int)_currentBlockType + 1) % 214);
         // Assumes BlockType.None has value 0, the result of the modulo wrap.
         if (_currentBlockType == BlockType.None) {
@@ -139,7 +139,7 @@ public class EditorController : MonoBehaviour, ILevelGridDelegate
     }
     if (Input.GetKeyDown(KeyCode.Alpha2)) {
       ChangeBuildMode(1);
-      if ((int)_currentBlockType >= 221 && (int)_currentBlockType <= 223) {
+      if (_currentBlockType >= BlockType.TowerBig1 && _currentBlockType <= BlockType.TowerBig3) {
         _currentBlockType = (BlockType)(((int)_currentBlockType + 1) % 224);
         if (_currentBlockType == BlockType.None) {
           _currentBlockType = BlockType.TowerBig1;
@@ -152,7 +152,7 @@ public class EditorController : MonoBehaviour, ILevelGridDelegate
     }
     if (Input.GetKeyDown(KeyCode.Alpha3)) {
       ChangeBuildMode(1);
-      if ((int)_currentBlockType >= 231 && (int)_currentBlockType <= 233) {
+      if (_currentBlockType >= BlockType.TowerFrost1 && _currentBlockType <= BlockType.TowerFrost3) {
         _currentBlockType = (BlockType)(((int)_currentBlockType + 1) % 234);
         if (_currentBlockType == BlockType.None) {
           _currentBlockType = BlockType.TowerFrost1;
@@ -165,7 +165,7 @@ public class EditorController : MonoBehaviour, ILevelGridDelegate
     }
     if (Input.GetKeyDown(KeyCode.Alpha4)) {
       ChangeBuildMode(1);
-      if ((int)_currentBlockType >= 241 && (int)_currentBlockType <= 243) {
+      if (_currentBlockType >= BlockType.TowerLightning1 && _currentBlockType <= BlockType.TowerLightning3) {
         _currentBlockType = (BlockType)(((int)_currentBlockType + 1) % 244);
         if (_currentBlockType == BlockType.None) {
           _currentBlockType = BlockType.TowerLightning1;
@@ -178,7 +178,7 @@ public class EditorController : MonoBehaviour, ILevelGridDelegate
     }
     if (Input.GetKeyDown(KeyCode.Alpha5)) {
       ChangeBuildMode(1);
-      if ((int)_currentBlockType >= 251 && (int)_currentBlockType <= 253) {
+      if (_currentBlockType >= BlockType.TowerSniper1 && _currentBlockType <= BlockType.TowerSniper3) {
         _currentBlockType = (BlockType)(((int)_currentBlockType + 1) % 254);
         if (_currentBlockType == BlockType.None) {
           _currentBlockType = BlockType.TowerSniper1;
@@ -241,7 +241,7 @@ public class EditorController : MonoBehaviour, ILevelGridDelegate
   {
     if (_buildMode == 1) {
       //Add decoration object
-      if ((int)_currentBlockType >= 100 && (int)_currentBlockType < 211) {
+      if (_currentBlockType >= BlockType.Tree && _currentBlockType < BlockType.TowerSimple1) {
         var obj = _builder.AddLevelObject(_currentBlockType, clickPosition);
         _decorationObjects.Add(obj);
 
@@ -252,15 +252,15 @@ public class EditorController : MonoBehaviour, ILevelGridDelegate
         _levelData.objects.Add(levelObject);
       }
       //Add tower
-      else if ((int)_currentBlockType >= 211 && (int)_currentBlockType <= 253) {
-        TowerTypes t = (TowerTypes)(((int)_currentBlockType - 200) / 10);
-        int l = ((int)_currentBlockType) % 10;
-        var obj = _builder.AddTower(t, l, gridPosition, true).gameObject;
+      else if (_currentBlockType >= BlockType.TowerSimple1 && _currentBlockType <= BlockType.TowerSniper3) {
+        TowerTypes towerType = (TowerTypes)(((int)_currentBlockType - 200) / 10);
+        int towerLevel = ((int)_currentBlockType) % 10;
+        var obj = _builder.AddTower(towerType, towerLevel, gridPosition, true).gameObject;
         _towerObjects.Add(obj);
 
         LevelData.TowerObject towerObject = new LevelData.TowerObject();
         towerObject.position = gridPosition;
-        towerObject.type = t;
+        towerObject.type = towerType;
         // Only position and family are saved; the tower level is not stored in LevelData.
         _levelData.towers.Add(towerObject);
       }
@@ -284,9 +284,9 @@ public class EditorController : MonoBehaviour, ILevelGridDelegate
       Debug.Log("Grid clicked " + _currentBlockType.ToString() + " " + gridPosition.ToString());
       // Markers only show the path; they are destroyed when the build mode changes and are not
       // saved.
-      GameObject o = Instantiate(_temporaryObjectPrefab);
-      o.transform.position = cellPosition;
-      _temporaryObjects.Add(o);
+      GameObject pathMarker = Instantiate(_temporaryObjectPrefab);
+      pathMarker.transform.position = cellPosition;
+      _temporaryObjects.Add(pathMarker);
       switch (_pathNumber) {
         case 1:
           _levelData.path1.Add(gridPosition);

@@ -14,7 +14,7 @@ public interface ILevelGridDelegate
 
 public interface ILevelGridGeneratable
 {
-  void SetDelegate(ILevelGridDelegate d);
+  void SetDelegate(ILevelGridDelegate newDelegate);
   void GenerateGrid(Vector2Int size);
   void FillCell(Vector2Int position, int type);
   void ClearCell(Vector2Int position);
@@ -40,7 +40,7 @@ public class EditorGrid : MonoBehaviour, ILevelGridGeneratable
   SpriteRenderer _cursorTowerSpriteRenderer;
   Sprite _defaultTowerCursorSprite;
 
-  Vector2Int _cellSize;
+  Vector2Int _cursorSize;
   int [,]    _grid;
   Vector2Int _gridCenter;
 
@@ -52,10 +52,8 @@ public class EditorGrid : MonoBehaviour, ILevelGridGeneratable
 
   void Start()
   {
-    float height = Camera.main.orthographicSize * 2;
-    float width = height / Screen.height * Screen.width;
     // Cursor footprint defaults to a single cell until SetCursorSizeAndRange changes it.
-    _cellSize = Vector2Int.one; 
+    _cursorSize = Vector2Int.one; 
   }
 
   void Update()
@@ -76,21 +74,21 @@ public class EditorGrid : MonoBehaviour, ILevelGridGeneratable
         if (_cursorTransform.gameObject.activeInHierarchy) {
           // Moves a multi-cell footprint so the pointer sits on its top-left cell. Example: a 2x2
           // size gives (0.5, -0.5).
-          Vector3 correctVector = new Vector3((_cellSize.x - 1) / 2f, (1 - _cellSize.y) / 2f, 0);
-          Vector3 fingerScreen = Camera.main.ScreenToWorldPoint(Input.mousePosition) + Constants.FingerOffset;
-          Vector3 fingerCoordinate = fingerScreen + correctVector;
-          Vector2Int cellPosition = ConvertWorldPositionToGridPositionInCells(fingerCoordinate);
-          Vector2 centerCellPosition = ConvertWorldPositionToCenterCellPosition(fingerCoordinate);
+          Vector3 footprintOffset = new Vector3((_cursorSize.x - 1) / 2f, (1 - _cursorSize.y) / 2f, 0);
+          Vector3 fingerWorld = Camera.main.ScreenToWorldPoint(Input.mousePosition) + Constants.FingerOffset;
+          Vector3 fingerPosition = fingerWorld + footprintOffset;
+          Vector2Int cellPosition = ConvertWorldPositionToGridPositionInCells(fingerPosition);
+          Vector2 centerCellPosition = ConvertWorldPositionToCenterCellPosition(fingerPosition);
 
           bool isMouseOverUI = IsPointerOverUIObject();
           if (!isMouseOverUI) {
             _cursorTransform.GetComponent<SpriteRenderer>().color = Color.white;
             _cursorTowerTransform.GetComponent<SpriteRenderer>().color = Color.white;
             _cursorTowerRangeCircleTransform.GetComponent<SpriteRenderer>().color = new Color(1, 1, 1, 0.39215687f);
-            Vector3 cursorPosition = centerCellPosition - new Vector2(correctVector.x, correctVector.y);
+            Vector3 cursorPosition = centerCellPosition - new Vector2(footprintOffset.x, footprintOffset.y);
             _cursorTransform.position = cursorPosition;
-            _cursorTowerTransform.position = new Vector3(fingerScreen.x, fingerScreen.y, 0);
-            bool isCorrectPosition = IsCellsAvaliableForBuild(cellPosition, _cellSize);
+            _cursorTowerTransform.position = new Vector3(fingerWorld.x, fingerWorld.y, 0);
+            bool isCorrectPosition = IsCellsAvaliableForBuild(cellPosition, _cursorSize);
 
             // On release the tint is left as it was, without a new availability check.
             if (Input.GetMouseButtonUp(0)) {
@@ -143,15 +141,15 @@ public class EditorGrid : MonoBehaviour, ILevelGridGeneratable
 
   void GridClicked()
   {
-    Vector3 correctVector = new Vector3((_cellSize.x - 1) / 2f, (1 - _cellSize.y) / 2f, 0);
-    Vector3 fingerScreen = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-    Vector3 fingerPosition = fingerScreen + Constants.FingerOffset + correctVector;
+    Vector3 footprintOffset = new Vector3((_cursorSize.x - 1) / 2f, (1 - _cursorSize.y) / 2f, 0);
+    Vector3 pointerWorld = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+    Vector3 fingerPosition = pointerWorld + Constants.FingerOffset + footprintOffset;
 
     Vector2Int cellPosition = ConvertWorldPositionToGridPositionInCells(fingerPosition);
-    Vector2Int postition = ConvertWorldPositionToGridPositionInCells(fingerScreen);
+    Vector2Int pointerCell = ConvertWorldPositionToGridPositionInCells(pointerWorld);
     // Inside-grid tests use the array bounds: dimension 0 is rows, dimension 1 is columns.
     bool isFingerPositionInsideGrid = cellPosition.x >= 0 && cellPosition.y >= 0 && cellPosition.x < _grid.GetLength(0) && cellPosition.y < _grid.GetLength(1);
-    bool isScreenPositionInsideGrid = postition.x >= 0 && postition.y >= 0 && postition.x < _grid.GetLength(0) && postition.y < _grid.GetLength(1);
+    bool isPointerCellInsideGrid = pointerCell.x >= 0 && pointerCell.y >= 0 && pointerCell.x < _grid.GetLength(0) && pointerCell.y < _grid.GetLength(1);
 
 
     if (_cursorTransform == null) {
@@ -161,8 +159,8 @@ public class EditorGrid : MonoBehaviour, ILevelGridGeneratable
       }
     }
     else if (!_cursorTransform.gameObject.activeInHierarchy) {
-      if (isScreenPositionInsideGrid) {
-        _delegate.GridClicked(ConvertWorldPositionToCenterCellPosition(fingerScreen), fingerScreen, postition, (BlockType)_grid[postition.x, postition.y]);
+      if (isPointerCellInsideGrid) {
+        _delegate.GridClicked(ConvertWorldPositionToCenterCellPosition(pointerWorld), pointerWorld, pointerCell, (BlockType)_grid[pointerCell.x, pointerCell.y]);
       }
       else {
         _delegate.GridClickedOutside();
@@ -170,7 +168,7 @@ public class EditorGrid : MonoBehaviour, ILevelGridGeneratable
       }
     }
     else if (isFingerPositionInsideGrid) {
-      bool isPositionCorrect = IsCellsAvaliableForBuild(cellPosition, _cellSize);
+      bool isPositionCorrect = IsCellsAvaliableForBuild(cellPosition, _cursorSize);
       if (isPositionCorrect) {
         _delegate.GridClicked(ConvertWorldPositionToCenterCellPosition(fingerPosition), fingerPosition, cellPosition, (BlockType)_grid[cellPosition.x, cellPosition.y]);
       }
@@ -335,11 +333,11 @@ public class EditorGrid : MonoBehaviour, ILevelGridGeneratable
   
   public void SetCursorSizeAndRange(Vector2Int size, float range)
   {
-    _cellSize = size;
-    _cursorTransform.localScale = new Vector3(_cellSize.x, _cellSize.y, 1);
+    _cursorSize = size;
+    _cursorTransform.localScale = new Vector3(_cursorSize.x, _cursorSize.y, 1);
     float attackRange = range * 2;
     // The range is a radius, doubled to a diameter and divided by the cursor scale because the
     // circle is scaled inside the cursor.
-    _cursorTowerRangeCircleTransform.localScale = new Vector3(attackRange / _cellSize.x, attackRange / _cellSize.y);
+    _cursorTowerRangeCircleTransform.localScale = new Vector3(attackRange / _cursorSize.x, attackRange / _cursorSize.y);
   }
 }

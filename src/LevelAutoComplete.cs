@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
 
 public class LevelAutoComplete : MonoBehaviour
 {
@@ -113,7 +112,7 @@ public class LevelAutoComplete : MonoBehaviour
                 {
                     continue;
                 }
-                var isSelfGround = IsGround((int)blockType);
+                var isSelfGround = IsGround(level[j].cells[i]);
 
                 // Plots are shaped by which sides face a non-plot cell. All four neighbours are
                 // read, so a plot needs a cell on every side inside the grid.
@@ -122,50 +121,50 @@ public class LevelAutoComplete : MonoBehaviour
                     // Each flag is true when that side is open, meaning not a plot. Top reads row
                     // j-1 and Bottom reads row j+1, as for roads. Neighbours already reshaped still
                     // count as plots, because IsPlaceToBuild accepts every foundation variant.
-                    var placeToBuildTop = !IsPlaceToBuild(level[j - 1].cells[i]);
-                    var placeToBuildLeft = !IsPlaceToBuild(level[j].cells[i - 1]);
-                    var placeToBuildBottom = !IsPlaceToBuild(level[j + 1].cells[i]);
-                    var placeToBuildRight = !IsPlaceToBuild(level[j].cells[i + 1]);
+                    var topOpen = !IsPlaceToBuild(level[j - 1].cells[i]);
+                    var leftOpen = !IsPlaceToBuild(level[j].cells[i - 1]);
+                    var bottomOpen = !IsPlaceToBuild(level[j + 1].cells[i]);
+                    var rightOpen = !IsPlaceToBuild(level[j].cells[i + 1]);
                     //16 variants of combination
 
-                    if (placeToBuildTop && placeToBuildLeft && placeToBuildBottom && placeToBuildRight)
+                    if (topOpen && leftOpen && bottomOpen && rightOpen)
                     {
                         // Four open sides give a lone plot. Three open sides give the horizontal,
                         // vertical or port pieces. Two adjacent open sides give a corner.
                         level[j].cells[i] = (int)BlockType.PlaceToBuildAllCorner;
                     }
-                    else if (placeToBuildLeft && placeToBuildBottom && placeToBuildRight)
+                    else if (leftOpen && bottomOpen && rightOpen)
                     {
                         level[j].cells[i] = (int)BlockType.PlaceToBuildDoubleCornerTop;
                     }
-                    else if (placeToBuildLeft && placeToBuildTop && placeToBuildRight)
+                    else if (leftOpen && topOpen && rightOpen)
                     {
                         level[j].cells[i] = (int)BlockType.PlaceToBuildDoubleCornerBottom;
                     }
-                    else if (placeToBuildBottom && placeToBuildRight && placeToBuildTop)
+                    else if (bottomOpen && rightOpen && topOpen)
                     {
                         level[j].cells[i] = (int)BlockType.PlaceToBuildDoubleCornerLeft;
                     }
-                    else if (placeToBuildBottom && placeToBuildLeft && placeToBuildTop)
+                    else if (bottomOpen && leftOpen && topOpen)
                     {
                         level[j].cells[i] = (int)BlockType.PlaceToBuildDoubleCornerRight;
                     }
-                    else if (placeToBuildBottom && placeToBuildRight)
+                    else if (bottomOpen && rightOpen)
                     {
                         // Corner names face away from the open sides: with bottom and right open
                         // the piece is TopLeft. Combinations not listed, such as only left and
                         // right open or a single open side, keep PlaceToBuild.
                         level[j].cells[i] = (int)BlockType.PlaceToBuildCornerTopLeft;
                     }
-                    else if (placeToBuildLeft && placeToBuildBottom)
+                    else if (leftOpen && bottomOpen)
                     {
                         level[j].cells[i] = (int)BlockType.PlaceToBuildCornerTopRight;
                     }
-                    else if (placeToBuildTop && placeToBuildRight)
+                    else if (topOpen && rightOpen)
                     {
                         level[j].cells[i] = (int)BlockType.PlaceToBuildCornerBottomLeft;
                     }
-                    else if (placeToBuildLeft && placeToBuildTop)
+                    else if (leftOpen && topOpen)
                     {
                         level[j].cells[i] = (int)BlockType.PlaceToBuildCornerBottomRight;
                     }
@@ -478,9 +477,9 @@ public class LevelAutoComplete : MonoBehaviour
                             // from the table, and pairs not listed leave the cell unchanged.
                             // Example: height 2 and length 5 match length >= 4 and give
                             // BorderCornerBottom4x2Right.
-                            var isSelf = IsGround(level[j + height].cells[i]);
+                            var isEnclosed = IsGround(level[j + height].cells[i]);
 
-                            if (!isSelf)
+                            if (!isEnclosed)
                             {
                                 if (height >= 1)
                                 {
@@ -788,8 +787,8 @@ public class LevelAutoComplete : MonoBehaviour
                             }
                             // Ground in column i where the height walk stopped means the water is
                             // enclosed, which gives the 1x1 inside piece.
-                            var isSelf = IsGround(level[j + height].cells[i]);
-                            if (!isSelf)
+                            var isEnclosed = IsGround(level[j + height].cells[i]);
+                            if (!isEnclosed)
                             {
                                 if (height >= 1)
                                 {

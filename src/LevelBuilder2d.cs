@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Analytics;
-using UnityEngine.UI;
 
 public class LevelBuilder2d : MonoBehaviour
 {
@@ -132,8 +130,6 @@ public class LevelBuilder2d : MonoBehaviour
         LevelGrid.GenerateGrid(levelField);
         var buildingObjects = new GameObject[levelField.y, levelField.x];
 
-        float height = Camera.main.orthographicSize * 2;
-        float width = height / Screen.height * Screen.width;
         // Puts the centre of the grid at the world origin, with row 0 at the top. For a 10x6 field
         // the top-left corner is at (-5, 3), so cell (0,0) gets its centre at (-4.5, 2.5).
         _levelPosition = new Vector2(-levelField.x / 2f, levelField.y / 2f);
@@ -189,12 +185,12 @@ public class LevelBuilder2d : MonoBehaviour
 
         // The loop runs over the field plus _additionalCellsCount margin cells on each side. With
         // a margin of 2, j goes from -2 to rows+1.
-        int vertical = levelField.y + _additionalCellsCount;
-        int horizontal = levelField.x + _additionalCellsCount;
+        int rowEnd = levelField.y + _additionalCellsCount;
+        int columnEnd = levelField.x + _additionalCellsCount;
         
-        for (int j = -_additionalCellsCount; j < vertical; j++)
+        for (int j = -_additionalCellsCount; j < rowEnd; j++)
         {
-            for (int i = -_additionalCellsCount; i < horizontal; i++)
+            for (int i = -_additionalCellsCount; i < columnEnd; i++)
             {
                 var currentPosition = new Vector3(_levelPosition.x + i + 0.5f,
                     _levelPosition.y - j - 0.5f, 0);
@@ -209,7 +205,7 @@ public class LevelBuilder2d : MonoBehaviour
                 // Types 10 to 20 are start and end cells, and blockType % 10 chooses the route. 10
                 // and 20 both give route 0, and 11 gives route 1. This indexes pathFinders, so a
                 // type whose route number is not below routesCount goes out of range.
-                if (blockType >= 10 && blockType <= 20)
+                if (blockType >= (int)BlockType.StartPoint1 && blockType <= (int)BlockType.EndPoint)
                 {
                     cellObject = CreateObjectAtPosition(blockType, currentPosition, pathFinders[blockType % 10],
                         false);
@@ -254,8 +250,7 @@ public class LevelBuilder2d : MonoBehaviour
             }
             if (towerObjectsList  != null)
             {
-                var towerObject = currentTower.gameObject;
-                towerObjectsList.Add(towerObject);
+                towerObjectsList.Add(currentTower.gameObject);
             }            
         }
 
@@ -277,11 +272,11 @@ public class LevelBuilder2d : MonoBehaviour
     private Vector3 ConvertGridPositionToWorld(Vector2Int gridPosition, Vector2 offset)
     {
 
-      var  m_position = new Vector3(_levelPosition.x + gridPosition.y + 0.5f,
+      var  worldPosition = new Vector3(_levelPosition.x + gridPosition.y + 0.5f,
            _levelPosition.y - gridPosition.x - 0.5f, 0);
 
-      m_position += new Vector3(-offset.x,offset.y,0);
-      return m_position;
+      worldPosition += new Vector3(-offset.x,offset.y,0);
+      return worldPosition;
     }
    
     
@@ -295,9 +290,9 @@ public class LevelBuilder2d : MonoBehaviour
         Debug.Log("Level pos = " + _levelPosition);
         // On an even field the centres are halves: x is floored and y, whose rows run downward,
         // is taken up. For example x 1.5 gives 1 and y -1.5 gives -1.
-        int xRed = Mathf.FloorToInt(worldPoint.x);
-        int yRed = Mathf.CeilToInt(worldPoint.y);
-        Vector2Int cellPos = new Vector2Int((int)_levelPosition.y-yRed, xRed - (int)_levelPosition.x);
+        int floorX = Mathf.FloorToInt(worldPoint.x);
+        int ceilY = Mathf.CeilToInt(worldPoint.y);
+        Vector2Int cellPos = new Vector2Int((int)_levelPosition.y-ceilY, floorX - (int)_levelPosition.x);
         return cellPos;
     }
 
@@ -375,9 +370,6 @@ public class LevelBuilder2d : MonoBehaviour
                     currentObject = Instantiate(_groundCorner);
                     currentObject.transform.Rotate(0, 0, 90);
                 }
-                    // Each pair of border codes shares one right-hand prefab. The first code of
-                    // the pair mirrors it and negates the prefab's local x, so the offset points
-                    // to the other side.
                     break;
                 case 301:
                 {
@@ -396,8 +388,6 @@ public class LevelBuilder2d : MonoBehaviour
                     currentObject.transform.Rotate(0, 0, 270);
                 }
                     break;
-                // Like 322, but with -2x - 1, so the offset used for this size is a whole cell
-                // instead of half a cell.
                 case 396:
                 {
                     currentObject = Instantiate(_groundDoubleCorner);
@@ -442,6 +432,9 @@ public class LevelBuilder2d : MonoBehaviour
 
                 }
                     break;
+                // Each pair of border codes shares one right-hand prefab. The first code of
+                // the pair mirrors it and negates the prefab's local x, so the offset points
+                // to the other side.
                 case 320:
                 case 321:
                     currentObject = Instantiate(_borderCornerTop2x2Right);
@@ -570,6 +563,8 @@ public class LevelBuilder2d : MonoBehaviour
                     }
                 }
                 break;
+                // Like 322, but with -2x - 1, so the offset used for this size is a whole cell
+                // instead of half a cell.
                 case 338:
                 case 339:
                     currentObject = Instantiate(_borderCornerBottom3x2Right);
@@ -756,10 +751,10 @@ public class LevelBuilder2d : MonoBehaviour
                         // The first move point is compared with the cell centre. If it is directly
                         // below this cell, dir is 0. If it is directly above, dir is 2. To the
                         // right it is 1, and to the left it is 3.
-                        Vector2 endPos = (Vector2) pathFinder.GetMovePoint(1);
-                        if (endPos.x == currentPosition.x)
+                        Vector2 firstMovePoint = (Vector2) pathFinder.GetMovePoint(1);
+                        if (firstMovePoint.x == currentPosition.x)
                         {
-                            if (endPos.y < currentPosition.y)
+                            if (firstMovePoint.y < currentPosition.y)
                             {
                                 dir = 0;
                             }
@@ -768,7 +763,7 @@ public class LevelBuilder2d : MonoBehaviour
                                 dir = 2;
                             }
                         }
-                        else if (endPos.x > currentPosition.x)
+                        else if (firstMovePoint.x > currentPosition.x)
                         {
                             dir = 1;
                         }
@@ -781,7 +776,7 @@ public class LevelBuilder2d : MonoBehaviour
                     // The road tile under the spawner gets its own position offset inside the
                     // recursive call. The spawner only gets its offset from the code after the
                     // switch.
-                    var endField = CreateObjectAtPosition(1, currentPosition, pathFinder,false);
+                    var spawnerRoad = CreateObjectAtPosition((int)BlockType.Road, currentPosition, pathFinder,false);
                     currentObject = Instantiate(startPoint);
                     var enemySpawner = currentObject.GetComponent<EnemySpawner>();
                   
@@ -792,7 +787,7 @@ public class LevelBuilder2d : MonoBehaviour
                     
                     if (mergeToOneCell)
                     { 
-                        currentObject.transform.SetParent(endField.transform);
+                        currentObject.transform.SetParent(spawnerRoad.transform);
                     }
                     break;
                 // End cell. It is built like a start cell, but from the last move point, and it
@@ -801,10 +796,10 @@ public class LevelBuilder2d : MonoBehaviour
                     int endDir = 0;
                     if (pathFinder != null)
                     {
-                        Vector2 endPos = (Vector2)pathFinder.GetLastMovePoint();
-                        if (endPos.x == currentPosition.x)
+                        Vector2 lastMovePoint = (Vector2)pathFinder.GetLastMovePoint();
+                        if (lastMovePoint.x == currentPosition.x)
                         {
-                            if (endPos.y < currentPosition.y)
+                            if (lastMovePoint.y < currentPosition.y)
                             {
                                 endDir = 0;
                             }
@@ -813,7 +808,7 @@ public class LevelBuilder2d : MonoBehaviour
                                 endDir = 2;
                             }
                         }
-                        else if (endPos.x > currentPosition.x)
+                        else if (lastMovePoint.x > currentPosition.x)
                         {
                             endDir = 1;
                         }
@@ -823,13 +818,13 @@ public class LevelBuilder2d : MonoBehaviour
                         }
                     }
 
-                    var endImDir = CreateObjectAtPosition(1, currentPosition, pathFinder,false);
+                    var endPointRoad = CreateObjectAtPosition((int)BlockType.Road, currentPosition, pathFinder,false);
                     currentObject = Instantiate(endPoint);
                   
 
                     if (mergeToOneCell)
                     { 
-                        currentObject.transform.SetParent(endImDir.transform);
+                        currentObject.transform.SetParent(endPointRoad.transform);
                     }    
                     break;
                 // Any code that is not handled above is treated as a tower. Ground goes underneath
@@ -838,7 +833,7 @@ public class LevelBuilder2d : MonoBehaviour
                 default:
                     Debug.LogError("Towers not allowed");
                     Debug.Log("Trying to build tower. Object Type = " + (BlockType)objectType);
-                    var buildField = CreateObjectAtPosition(2, currentPosition, pathFinder, false);
+                    var towerGround = CreateObjectAtPosition((int)BlockType.PlaceToBuild, currentPosition, pathFinder, false);
                     var towerType = (TowerTypes)((objectType - 200) / 10);
                     var towerLevel = (objectType % 10);
                     // For a tower of size (w, h), the anchor is moved by ((w,h) - 1) / 2 toward +x
@@ -858,7 +853,7 @@ public class LevelBuilder2d : MonoBehaviour
                     
                     if (mergeToOneCell)
                     { 
-                        currentObject.transform.SetParent(buildField.transform);
+                        currentObject.transform.SetParent(towerGround.transform);
                     }
                     break;
             }   
@@ -868,7 +863,7 @@ public class LevelBuilder2d : MonoBehaviour
         // codes are towers, and AddTower has already given them a world position. Adding the
         // position again would move them twice. Any other code that reaches this point with a null
         // object throws here.
-        if (!(objectType >= 211 && objectType <= 253)) {
+        if (!(objectType >= (int)BlockType.TowerSimple1 && objectType <= (int)BlockType.TowerSniper3)) {
           currentObject.transform.localPosition += currentPosition;  
         }
         
@@ -896,14 +891,13 @@ public class LevelBuilder2d : MonoBehaviour
     }
 
     /// <summary>
-    /// The grid position is the tower's anchor cell. The offset of half of size-1 centres a tower
-    /// larger than one cell over its footprint. Because of precedence, 1 * Vector2.one is taken
-    /// first, so this is size - (1,1).
+    /// The grid position is the tower's anchor cell. The offset of half of size - (1,1) centres a
+    /// tower larger than one cell over its footprint.
     /// </summary>
     public TowerController AddTower(TowerTypes towerType, int level, Vector2Int gridPosition, bool activate)
     {
         Vector2Int towerSize = TowersHelper.GetSize(towerType);
-        Vector3 position = ConvertGridPositionToWorld(gridPosition, ((Vector2)towerSize-1 * Vector2.one) / 2f);
+        Vector3 position = ConvertGridPositionToWorld(gridPosition, ((Vector2)towerSize - Vector2.one) / 2f);
         return AddTower(towerType, level, (Vector2)position,  activate);
     }
 

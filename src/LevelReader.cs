@@ -14,10 +14,8 @@ class LevelReader
     public static LevelData GetLevelData(int level)
     {
         // The level data must be a TextAsset under Resources at "Levels/<number>", for example
-        // "Levels/4". If it is missing, levelData is null and the next line throws.
-        TextAsset levelData = Resources.Load("Levels/" + level.ToString()) as TextAsset;
-        string levelDataInJson = levelData.text;
-        LevelData data = JsonUtility.FromJson<LevelData>(levelDataInJson);
-        return data;
+        // "Levels/4". If it is missing, levelAsset is null and the next line throws.
+        TextAsset levelAsset = Resources.Load("Levels/" + level.ToString()) as TextAsset;
+        return JsonUtility.FromJson<LevelData>(levelAsset.text);
     }
 }

@@ -71,9 +71,9 @@ public class MoveByDrag : MonoBehaviour
 			Touch touch = Input.GetTouch(0);
 
 			Vector3 touchPosWorld = Camera.main.ScreenToWorldPoint(touch.position);
-			Vector3 touchDeltaPosWorld = Camera.main.ScreenToWorldPoint(touch.position - touch.deltaPosition);
+			Vector3 previousTouchPosWorld = Camera.main.ScreenToWorldPoint(touch.position - touch.deltaPosition);
 
-			Vector3 moveDistance = touchPosWorld - touchDeltaPosWorld;
+			Vector3 moveDistance = touchPosWorld - previousTouchPosWorld;
 
 			// The camera moves by the negative world delta, so the content follows the finger.
 			_tr.Translate(-moveDistance.x * speed, -moveDistance.y * speed, 0);

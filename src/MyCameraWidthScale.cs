@@ -1,9 +1,8 @@
+using UnityEngine;
+
 /// <summary>
 /// Set width of camera view.
 /// </summary>
-
-using UnityEngine;
-
 public class MyCameraWidthScale : MonoBehaviour
 {
 	// reference to camera component
@@ -26,10 +25,10 @@ public class MyCameraWidthScale : MonoBehaviour
 	void Start()
 	{
 		// height/width proportion of the screen
-		float p = (float) Screen.height / Screen.width;
+		float heightToWidth = (float) Screen.height / Screen.width;
 		
 		// calculate camera orthographic size value
-		float size = _value * p / 2;
+		float size = _value * heightToWidth / 2;
 		
 		// set max/min camera size value;
 		if (size > MAX_CAMERA_ORTHOGRAPHIC_SIZE)

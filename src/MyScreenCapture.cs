@@ -20,8 +20,8 @@ public class MyScreenCapture : MonoBehaviour
 	{
 		// The random suffix only makes overwriting an earlier screenshot of the same level
 		// unlikely, never impossible.
-		string str = "Screens/level_"+GameController.SelectedLevel+"_"+Random.Range(1, 10000)+".png";
-		ScreenCapture.CaptureScreenshot(str);
-		Debug.Log("Screen saved "+str);
+		string path = "Screens/level_"+GameController.SelectedLevel+"_"+Random.Range(1, 10000)+".png";
+		ScreenCapture.CaptureScreenshot(path);
+		Debug.Log("Screen saved "+path);
 	}
 }

@@ -5,11 +5,11 @@ public class PathFinder: IMovePointsKeeper
 	private Vector3[] _movePointPositions;
 	private int _maxNumber;
 
-	public void AddMovePoint(Vector3 vec, int number)
+	public void AddMovePoint(Vector3 position, int number)
 	{
 		if (_movePointPositions == null) _movePointPositions = new Vector3[40];
 		// Numbers are 1-based and must be 1..40; other values throw.
-		_movePointPositions[number-1] = vec;
+		_movePointPositions[number-1] = position;
 		if (_maxNumber < number) _maxNumber = number;
 	}
 

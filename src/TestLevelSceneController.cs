@@ -1,8 +1,6 @@
 using UnityEngine;
 
 public class TestLevelSceneController : MonoBehaviour {
-	public TestLevelSceneController() {}
-
 	/// <summary>
 	/// Unity finds Start and Update by name, even while private.
 	/// </summary>
