@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 public class Cloud : MonoBehaviour
@@ -9,10 +8,10 @@ public class Cloud : MonoBehaviour
     private void Start()
     {
         _tr = transform;
-        float scale = UnityEngine.Random.Range(1f, 2f);
+        float scale = Random.Range(1f, 2f);
         _tr.localScale = new Vector3(scale, scale, 1f);
         // Negative speed makes every cloud drift left, between 0.2 and 1 unit per second.
-        _speed = -UnityEngine.Random.Range(0.2f, 1f);
+        _speed = -Random.Range(0.2f, 1f);
     }
 
     private void Update()

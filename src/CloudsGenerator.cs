@@ -22,7 +22,7 @@ public class CloudsGenerator : MonoBehaviour
 
     private void AddCloud()
     {
-        GameObject cloud = Instantiate<GameObject>(_cloudPrefab);
+        GameObject cloud = Instantiate(_cloudPrefab);
         Vector2 position = new Vector2(Random.Range(0f, _cameraSize.x) - _cameraSize.x / 2f,
                                        Random.Range(0f, _cameraSize.y) - _cameraSize.y / 2f);
         cloud.transform.position = position;
@@ -30,7 +30,7 @@ public class CloudsGenerator : MonoBehaviour
 
     private void AddCloudOutside()
     {
-        GameObject cloud = Instantiate<GameObject>(_cloudPrefab);
+        GameObject cloud = Instantiate(_cloudPrefab);
         // X falls between one and one and a half widths from the origin, past the right edge, so
         // the cloud drifts in.
         Vector2 position = new Vector2(Random.Range(0f, _cameraSize.x / 2f) + _cameraSize.x,

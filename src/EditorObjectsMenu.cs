@@ -12,7 +12,7 @@ public class EditorObjectsMenu : MonoBehaviour
         {
             // The prefab must carry an EditorObjectButton; type and delegate are set before that
             // button's Start builds its label.
-            EditorObjectButton button = Instantiate<GameObject>(_buttonPrefab, transform).GetComponent<EditorObjectButton>();
+            EditorObjectButton button = Instantiate(_buttonPrefab, transform).GetComponent<EditorObjectButton>();
             button.SetBlockType(type);
             button.Delegate = _editorController;
         }
