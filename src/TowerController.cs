@@ -444,9 +444,9 @@ public class TowerController : MonoBehaviour, ITower
     }
 
     /// <summary>
-    /// Picks the in-range enemy with the greatest passed distance, the one furthest along. maxPassedDistance
-    /// starts at 0 and the comparison is strict, so an enemy with passed distance 0 is never
-    /// picked. Returns null when nothing qualifies.
+    /// Picks the in-range enemy with the greatest passed distance, the one furthest along.
+    /// maxPassedDistance starts at 0 and the comparison is strict, so an enemy with passed distance
+    /// 0 is never picked. Returns null when nothing qualifies.
     /// </summary>
     Transform FindLeadingTarget()
     {
